@@ -1,0 +1,12 @@
+namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
+{
+    public static class ManageConnectionPluginDefaults
+    {
+        public const string Width = "800";
+        public const string Height = "600";
+        public const string Title = "Manage accounts";
+        public const string WindowType = "Modal";
+        public const string Auth = "QBDT_OII";
+        public const string Url = "https://qbdt-olb-idx.example/qbdt-olb-idx-ui/manageConnections";
+    }
+}

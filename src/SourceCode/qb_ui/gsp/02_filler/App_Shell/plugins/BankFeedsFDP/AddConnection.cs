@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Newtonsoft.Json;
+using QuickBooks.AppShell.Plugins.Common;
+using ManagedCommon.Utils.Tracing;
+using ManagedCommon.Utils;
+using QuickBooks.Browser;
+using QuickBooks.Browser.Resources;
+using QuickBooks.Browser.Utils;
+
+namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
+{
+  [AppShellJSObject("QBDTAddConnection", PluginId = "AddConnection")]
+  public class AddConnectionBusinessLogic
+  {
+    [DllImport("FeaturesBridge.dll")]
+    public static extern string GetLogFileDirectory();
+
+    public void onAddConnectionWidgetCallBack(int status, string jsonPayload)
+    {
+      try
+      {
+        string addConnectionJSonFileName = "JSonAddConnectionErrorPayload.dat";
+        if (status == (int)AddConnectionWidgetConstants.ERR_OK)
+        {
+          addConnectionJSonFileName = "JSonAddConnectionSuccessPayload.dat";
+          BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(AppName.ADD_CONNECTION), jsonPayload);
+        }
+        else
+        {
+          Helper.TrackingToSplunkAndDataLake("IDXComposableAPIs - AddConnection error. Json: " + jsonPayload, "", "", "");
+        }
+        /* Added this if condition due to VAC failure on making file path dynamic. 
+         * This flag only needed to turned on for testing purpose on developers machine.*/
+        if (BankFeedsFdpUtil.IsWidgetLoggingEnabled())
+        {
+          File.WriteAllText(GetLogFileDirectory() + addConnectionJSonFileName, jsonPayload);
+        }
+      }
+      catch (Exception ex)
+      {
+        TraceMessage.Error($"IDX::Exception in onAddConnectionWidgetCallBack : {ex.Message}");
+      }
+    }
+  }
+}
