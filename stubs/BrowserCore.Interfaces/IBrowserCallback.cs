@@ -20,7 +20,7 @@ namespace BrowserCore.Interfaces
     }
 
     /// <summary>A file the page asks to download.</summary>
-    public interface IBrowserDownloadItem
+    public partial interface IBrowserDownloadItem
     {
         string OriginalUrl { get; }
         string SuggestedFileName { get; }

@@ -6,7 +6,7 @@ namespace QuickBooks.AppShell
     /// <summary>A window the AppShell opens by id. Each named property is a window setting; the class's own public
     /// properties of the same name override it.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class AppShellPluginAttribute : Attribute
+    public partial class AppShellPluginAttribute : Attribute
     {
         public AppShellPluginAttribute(string pluginId, string EntryUri, string HostType, string Auth)
         {
