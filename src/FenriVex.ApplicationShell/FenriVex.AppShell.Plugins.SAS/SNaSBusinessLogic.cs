@@ -1,14 +1,13 @@
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     using ManagedCommon.Utils.Tracing;
     using Newtonsoft.Json;
-    using FenriVex.Browser;
-    using FenriVex.AppShell.Plugins.Common;
+    using QuickBooks.Browser;
+    using QuickBooks.AppShell.Plugins.Common;
     using System;
     using System.IO;
     using System.Text;
     using System.Windows.Controls;
-    using ROAHelper.Utils;
 
     // This class is registered as a JS-Native object.
     [AppShellJSObject("SNSNative", PluginId = "SASPlugin")]

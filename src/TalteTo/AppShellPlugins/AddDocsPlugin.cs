@@ -1,10 +1,10 @@
 using ManagedCommon.Utils.Tracing;
 using ManagedConfigEngine;
 using Newtonsoft.Json;
-using FenriVex.AppShell.Plugins.Common;
+using QuickBooks.AppShell.Plugins.Common;
 using System;
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     [AppShellPlugin("AddDocsPlugin", "https://receipt-capture.example/app/receipt-capture-ui/adddocs",
         "Modal", "YOUR_APP_ID", AuthRealmRequired = "true", WindowTitle = "Add documents", Width = "1160", Height = "850", MinWidth = "1160", MinHeight = "850", 

@@ -2,10 +2,9 @@ using System;
 using System.Dynamic;
 using ManagedCommon.Utils.Tracing;
 using BrowserCore.Interfaces;
-using FenriVex.NativeBridge;
 
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     [AppShellCallback("SASPlugin")]
     class SASPluginCallback : IBrowserCallback

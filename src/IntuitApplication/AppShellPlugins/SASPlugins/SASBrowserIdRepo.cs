@@ -1,9 +1,8 @@
 using BrowserCore.Interfaces;
 using ManagedCommon.Utils.Tracing;
-using FenriVex.NativeBridge;
 using System;
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     public sealed class SASBrowserIdRepo
     {
@@ -43,9 +42,9 @@ namespace FenriVex.AppShell.Plugins.SASPlugin
         {
             try
             {
-                if (FenriVex.Browser.QBBrowser.Instance.GetBrowserControl(_browserInstanceId) != null)
+                if (QuickBooks.Browser.QBBrowser.Instance.GetBrowserControl(_browserInstanceId) != null)
                 {
-                    FenriVex.Browser.QBBrowser.Instance.ExecuteJavaScript(_browserInstanceId, jsScript);
+                    QuickBooks.Browser.QBBrowser.Instance.ExecuteJavaScript(_browserInstanceId, jsScript);
                 }
             }
             catch (Exception Ex)

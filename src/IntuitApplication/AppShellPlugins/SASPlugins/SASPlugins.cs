@@ -1,16 +1,11 @@
 using System;
 using ManagedCommon.Utils.Tracing;
-using FenriVex.AppShell.BizObjects;
 using System.Dynamic;
-using FenriVex.AppShell.Interfaces;
-using FenriVex.AppShell.Plugins.Common;
+using QuickBooks.AppShell.Plugins.Common;
 using ManagedConfigEngine;
-using ManagedCommon.Http;
 using System.Security.Principal;
-using IPPLogin;
-using AppShell;
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     [AppShellPlugin("SASPlugin", "https://receipt-capture.example/app/receipt-capture-ui/receipts",
         "MDI", "YOUR_APP_ID", AuthRealmRequired = "true",WindowTitle = "Receipt Management" , 

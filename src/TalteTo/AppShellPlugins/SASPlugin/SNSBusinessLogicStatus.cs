@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     public class SNSBusinessLogicStatusMsg
     {

@@ -1,10 +1,9 @@
 using System.Dynamic;
 using ManagedCommon.Utils.Tracing;
 using BrowserCore.Interfaces;
-using FenriVex.NativeBridge;
 
 
-namespace FenriVex.AppShell.Plugins.SASPlugin
+namespace QuickBooks.AppShell.Plugins.SASPlugin
 {
     [AppShellCallback("UploadBillsPlugin")]
     class UBPluginCallback : IBrowserCallback

@@ -54,7 +54,7 @@ namespace QuickBooks.AppShell.Plugins.WebOIIDashBoard
         {
             try
             {
-                return jsonContext[key];
+                return jsonContext[key] ?? defaultValue;
             }
             catch (Exception) { }
             return defaultValue;

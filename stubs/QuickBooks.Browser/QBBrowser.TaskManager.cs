@@ -1,0 +1,14 @@
+// Stand-in for the AppShell host: the browser manager. There is no WPF here, so no window has a browser control.
+namespace QuickBooks.Browser
+{
+    using StandIns;
+
+    public partial class QBBrowser
+    {
+        /// <summary>A cookie of the browser's session: [Cookies] name.</summary>
+        public string getCookieFromBrowser(string browserInstanceId, string name)
+        {
+            return StandIn.Value("Cookies", name);
+        }
+    }
+}

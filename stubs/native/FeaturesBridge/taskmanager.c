@@ -1,0 +1,46 @@
+/* Stand-in for FeaturesBridge.DLL (QuickBooks' native bridge): the functions of TaskManagerProxyToQB (transaction
+ * approvals) and of the Web OII dashboard's QBProxy. Reads answer from [FeaturesBridge]; approvals are recorded and
+ * answered from the key of the same name. The merchant service (IsMASEnable) is off unless a test enables it. */
+#include "standin.h"
+#include <stdio.h>
+#include <stdint.h>
+
+int StandInGranted(const char *name); /* sns.c */
+
+FB_STR(GetApproversList)
+FB_STR(GetUserList)
+FB_INT(GetQBMajorVersion)
+FB_STR(GetReleaseString)
+FB_STR(GetCompanyName)
+FB_STR(GetActiveSku)
+
+int ApproveTxn(int txnId, int tView, const char *comments)
+{
+    si_record(FB, "ApproveTxn", "%d %d %s", txnId, tView, comments ? comments : "");
+    return si_int(FB, "ApproveTxn");
+}
+
+int RejectTxn(int txnId, int tView, const char *comments)
+{
+    si_record(FB, "RejectTxn", "%d %d %s", txnId, tView, comments ? comments : "");
+    return si_int(FB, "RejectTxn");
+}
+
+/* [FeaturesBridge] GetApprovalData.<txnId> */
+char *GetApprovalData(int64_t txnId)
+{
+    char key[64];
+    snprintf(key, sizeof key, "GetApprovalData.%lld", (long long)txnId);
+    return si_str(FB, key);
+}
+
+int syncAutoRejectedData(int txnId, int tView)
+{
+    si_record(FB, "syncAutoRejectedData", "%d %d", txnId, tView);
+    return si_bool(FB, "syncAutoRejectedData");
+}
+
+int IsMASEnable(void)
+{
+    return StandInGranted("MAS");
+}
