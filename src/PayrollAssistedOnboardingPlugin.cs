@@ -1,7 +1,6 @@
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
 using BrowserCore.Interfaces;
-using QBBizObjects.BizInterOps.Payrun;
 
 namespace QuickBooks.AppShell.Plugins.Payroll
 {

@@ -2,10 +2,7 @@ using System;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
 using BrowserCore.Interfaces;
-using QBBizObjects.BizInterOps.Payrun;
 using ROAHelper;
-using QBNativeBridge.QBVar;
-using QuickBooks.AppShell.Common;
 
 namespace QuickBooks.AppShell.Plugins.Payroll
 {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using QuickBooks.AppShell.Plugins.Common;
 using System;
 using System.Web;
-using AppShellCore;
 using ManagedCommon.Utils.Tracing;
 using LeftNavigationPane.MyApplications.Model;
 using ManagedCommon.QBEnvironment;

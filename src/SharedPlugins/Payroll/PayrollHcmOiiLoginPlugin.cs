@@ -226,7 +226,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
         {
             get
             {
-                return HcmPayrollPluginConfigHelper.GetINIDCEValue("RFAShowEducationPopUp", "PayrollHcmGuidelineLaunch");
+                return HcmPayrollPluginConfigHelper.GetINIDCEValue("RfaPointOfNeed", "PayrollHcmGuidelineLaunch");
             }
         }
 

@@ -1,24 +1,16 @@
-using AppShellCore;
 using System;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 
-using CampServicePluginCommon;
 using QuickBooks.AppShell.Plugins.Common;
-using QuickBooks.AppShell.Plugins.ECSLaunchpad;
-using QuickBooks.AppShell.Plugins.CampServiceCommon;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
-using ROAHelper.Model;
 using ROAHelper.Utils;
 
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
-using QuickBooks.Payroll.DataAccess.Bridge;
 using System.Linq;
-using ConfigEngine;
 using Newtonsoft.Json;
-using QBBrowserCore;
 using QuickBooks.AppShell.Plugins.CampsHelpMenu;
 
 namespace QuickBooks.AppShell.Plugins.Payroll

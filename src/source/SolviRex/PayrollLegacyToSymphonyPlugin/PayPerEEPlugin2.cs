@@ -1,15 +1,9 @@
-using AppShellCore;
 using System.Security.Cryptography;
 using System.Web;
 
-using ManagedTraceUtils;
-using CampServicePluginCommon;
 using BrowserCore;
-using ConfigEngine;
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
 using QuickBooks.AppShell.Plugins.Common;
-using QuickBooks.AppShell.Plugins.ECSLaunchpad;
-using QuickBooks.AppShell.Plugins.CampServiceCommon;
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;
 

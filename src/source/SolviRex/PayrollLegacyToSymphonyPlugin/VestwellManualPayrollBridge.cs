@@ -1,8 +1,5 @@
-using AppShellCore;
 using System;
-using ManagedTraceUtils;
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
-using QuickBooks.Payroll.DataAccess.Bridge;
 using ROAHelper.Utils;
 
 namespace QuickBooks.AppShell.Plugins.Payroll

@@ -1,7 +1,4 @@
-using AppShellCore;
-using ManagedSyncManagerUtils;
 using ManagedCommon.Utils;
-using ManagedCommon.Utils.AppPath;
 using ManagedCommon.Utils.Tracing;
 using Microsoft.CSharp;
 using Microsoft.Win32;
@@ -9,16 +6,10 @@ using ManagedConfigEngine;
 using Newtonsoft.Json;
 using QBBizObjects.BizInterOps;
 using QBBizObjects.BizInterOps.Payments;
-using QBBizObjects.UIAgents;
 using QBBizObjects.Utils;
 using QBBizObjects.Utils.Payments;
-using QBBrowserCore;
-using QBBrowser;
-using QuickBooks.Payroll.QBLicense;
 using QBNativeBridge.DataAccess;
-using ROAHelper.Model;
 using ROAHelper.Utils;
-using ROAHelper.Utils.FeaturesBridge;
 using ROAHelper.Utils.HydrationV2;
 using System;
 using System.Security.Cryptography;
@@ -26,18 +17,9 @@ using System.Text;
 using System.Web;
 using System.Windows;
 using QuickBooks.AppShell.Plugins.Common;
-using CampServicePluginCommon;
-using LocalFileSystemHelperPlugin;
 using BrowserCore;
-using ConfigEngine;
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
-using QuickBooks.Payroll.DataAccess.Bridge;
-using LeftNavigationPane.Appcenter;
-using QuickBooksCustomUI.EmployeeInfoHub;
 using System.Net.NetworkInformation;
-using QBBusinessLogic;
-using PERFORMANCELOGGINGBRIDGE;
-using Microsoft.QBDesktop.PerfMarker;
 using System.Diagnostics;
 
 namespace QuickBooks.AppShell.Plugins.Payroll
@@ -63,8 +45,8 @@ namespace QuickBooks.AppShell.Plugins.Payroll
                 // enrich URL with necessary query params
                 UriBuilder uriBuilder = new UriBuilder(campsURL);
                 var query = HttpUtility.ParseQueryString(uriBuilder.Query);
-                query[SRC_PARAM] = LegacyToSymphonyContext.Instance.getSource();
-                query[PAYROLL_LK_PARAM] = LegacyToSymphonyContext.Instance.getPayrollLK();
+                query[SRC_PARAM] = PayPerEmployeeContext.Instance.getSource();
+                query[PAYROLL_LK_PARAM] = PayPerEmployeeContext.Instance.getPayrollLK();
                 uriBuilder.Query = query.ToString();
                 campsURL = uriBuilder.Uri.AbsoluteUri;
                 //Hydrate new CAMPS URL using domain based hydration only.

@@ -1,18 +1,12 @@
 using System;
 using System.Data;
 
-using AppShellCore;
 
-using QBBizObjects.UIAgents;
 using QBBizObjects.Utils;
-using QuickBooks.Payroll.QBLicense;
 using ROAHelper.Utils;
-using ROAHelper.Utils.FeaturesBridge;
-using ROAHelper.Model;
 
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;
-using ManagedCommon.LicenseUtils;
 
 using ManagedConfigEngine;
 

@@ -1,13 +1,10 @@
-using AppShellCore;
 using System;
 
 using ManagedConfigEngine;
 using ManagedCommon.Utils.Tracing;
-using ROAHelper.Model;
 using QuickBooks.Browser;
 using QBNativeBridge.DataAccess;
 using ROAHelper.Utils;
-using QBBusinessLogic;
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
 
 namespace QuickBooks.AppShell.Plugins.Payroll

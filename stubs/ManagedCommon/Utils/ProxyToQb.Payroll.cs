@@ -1,0 +1,76 @@
+// Stand-in for QuickBooks' managed proxy: values from [ProxyToQb] and [ACE] of the settings file; commands are recorded.
+namespace ManagedCommon.Utils
+{
+    using System.Text;
+    using StandIns;
+
+    public partial class ProxyToQb
+    {
+        private static bool payrollSubscriptionForTest;
+
+        /// <summary>Only a test's own call gives the company an active payroll subscription; the settings file cannot.</summary>
+        public static void GrantPayrollSubscriptionForTest(bool active)
+        {
+            payrollSubscriptionForTest = active;
+        }
+
+        public bool HasActivePayrollSubscription()
+        {
+            return payrollSubscriptionForTest;
+        }
+
+        /// <summary>An ACE (entitlement/configuration) variable: [ACE] name.</summary>
+        public string GetACEVariableValue(string name)
+        {
+            return StandIn.Value("ACE", name);
+        }
+
+        public string GetIUSRealmId() => StandIn.Value("ProxyToQb", "IUSRealmId");
+
+        public bool IsAdminUser() => StandIn.Flag("ProxyToQb", "IsAdminUser");
+
+        public string GetCompanyName() => StandIn.Value("ProxyToQb", "CompanyName");
+
+        public string GetEIN() => StandIn.Value("ProxyToQb", "EIN");
+
+        public string GetLicenseNumber() => StandIn.Value("ProxyToQb", "LicenseNumber");
+
+        public string GetMajorVersion() => StandIn.Value("ProxyToQb", "MajorVersion");
+
+        public string GetMinorVersion() => StandIn.Value("ProxyToQb", "MinorVersion");
+
+        public string GetActiveSku() => StandIn.Value("ProxyToQb", "ActiveSku");
+
+        public string GetCountry() => StandIn.Value("ProxyToQb", "Country");
+
+        public int GetReleaseNumber() => StandIn.Number("ProxyToQb", "ReleaseNumber");
+
+        public string GetReleaseString() => StandIn.Value("ProxyToQb", "ReleaseString");
+
+        public string GetUserIndustry() => StandIn.Value("ProxyToQb", "UserIndustry");
+
+        public string GetQBBuildNo() => StandIn.Value("ProxyToQb", "QBBuildNo");
+
+        /// <summary>A company preference kept in the company file: [ProxyToQb] Pref.name, appended to value.</summary>
+        public bool ReadPreferencesFromDB(string name, StringBuilder value, bool isUserPreference)
+        {
+            string pref = StandIn.Value("ProxyToQb", "Pref." + name);
+            value.Append(pref);
+            return pref.Length > 0;
+        }
+
+        /// <summary>Sends a login/sync event to QuickBooks' tracking (Splunk): recorded.</summary>
+        public void TrackLoginSync(string message)
+        {
+            StandIn.Record("QuickBooks", "TrackLoginSync " + message);
+        }
+
+        /// <summary>Runs a QuickBooks command (qbw:...) through the command processor: recorded; true when QuickBooks
+        /// is set to take it.</summary>
+        public bool ProcessQBCommand(string command, bool synchronous)
+        {
+            StandIn.Record("QuickBooks", "ProcessQBCommand " + command);
+            return !StandIn.Flag("ProxyToQb", "RefuseCommands");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for QuickBooks' native bridge data-access object CompanyFileInfoReader: a base of JS objects; src/ calls none of its members.
+namespace QBNativeBridge.DataAccess
+{
+    public partial class CompanyFileInfoReader
+    {
+    }
+}

@@ -1,0 +1,43 @@
+/* Stand-in for FeaturesBridge.DLL (QuickBooks' native bridge): the Payroll functions (FEATURESBRIDGE, Featuresbridge).
+ * Values come from [FeaturesBridge] of the QBDT_STANDIN settings file; tracking events are recorded. */
+#include "standin.h"
+#include <stdlib.h>
+#include <string.h>
+
+void TrackLoginSync(const char *code)
+{
+    si_record(FB, "TrackLoginSync", "%s", code ? code : "");
+}
+
+void TrackPayrollGenericEvent(const char *message)
+{
+    si_record(FB, "TrackPayrollGenericEvent", "%s", message ? message : "");
+}
+
+/* The payroll prospect status kept by QuickBooks for the Guideline (HCM) offer: recorded. */
+void UpdateProspectStatus(void)
+{
+    si_record(FB, "UpdateProspectStatus", "");
+}
+
+/* The primary contact as JSON ({"firstName":..,"lastName":..,"maskedEmailAddress":..}), cut to the caller's buffer. */
+void getPrimaryContactDetails(char *str, int strlen_)
+{
+    char *v = si_str(FB, "getPrimaryContactDetails");
+    if (str && strlen_ > 0) {
+        strncpy(str, v, strlen_ - 1);
+        str[strlen_ - 1] = 0;
+    }
+    free(v);
+}
+
+/* The payroll subscription's end date. The caller hands a StringBuilder of the default capacity (16 characters). */
+void getPayrollSubEndDate(char *str)
+{
+    char *v = si_str(FB, "getPayrollSubEndDate");
+    if (str) {
+        strncpy(str, v, 16);
+        str[16] = 0;
+    }
+    free(v);
+}
