@@ -43,12 +43,14 @@ namespace AppShellHost
                 window.ReadSettings(windowType.GetCustomAttributes<AppShellPluginAttribute>().First(a => a.PluginId == pluginId));
             }
 
-            Type callbackType = types.FirstOrDefault(t => typeof(IBrowserCallback).IsAssignableFrom(t) &&
-                t.GetCustomAttributes<AppShellCallbackAttribute>().Any(a => a.PluginId == pluginId));
+            Type callbackType = types.FirstOrDefault(t => t.GetCustomAttributes<AppShellCallbackAttribute>().Any(a => a.PluginId == pluginId) &&
+                typeof(IBrowserCallback).IsAssignableFrom(t));
             if (callbackType != null)
             {
                 window.Callback = (IBrowserCallback)Activator.CreateInstance(callbackType, true);
                 window.Callback.onBrowserContextCreated(window.BrowserId);
+                string redirected = null;
+                window.Callback.onBeforeNavigate(window.Settings.TryGetValue("Url", out string url) ? url : string.Empty, ref redirected);
                 window.Callback.onPageLoading();
                 window.Callback.onPageLoaded();
             }

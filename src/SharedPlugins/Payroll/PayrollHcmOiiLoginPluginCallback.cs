@@ -39,7 +39,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
 
         public void onPageLoaded()
         {
-            if (approvalCompleteURL == null)
+            if (string.IsNullOrEmpty(approvalCompleteURL))
             {
                 approvalCompleteURL = "onboard/approval/complete";
             }
