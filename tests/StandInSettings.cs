@@ -12,7 +12,7 @@ namespace Tests
     {
         public static void Write(string ini)
         {
-            string path = Path.Combine(Path.GetTempPath(), "qbdt-standin-test.ini");
+            string path = Path.Combine(Path.GetTempPath(), "qbdt-standin-test-" + System.Diagnostics.Process.GetCurrentProcess().Id + ".ini");
             File.WriteAllText(path, ini);
             Environment.SetEnvironmentVariable("QBDT_STANDIN", path);
             StandIn.ClearRecords();
