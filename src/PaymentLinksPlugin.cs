@@ -5,7 +5,6 @@ using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
 using Microsoft.Win32;
 using QBBizObjects.BizInterOps.Payments;
-using QBNativeBridge.Common;
 
 namespace QuickBooks.AppShell.Plugins.Payments
 {

@@ -9,12 +9,7 @@ using Newtonsoft.Json;
 using System.Web;
 using System.Web.Script.Serialization;
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;
-using QBNativeBridge.Common;
 using Newtonsoft.Json.Linq;
-using QBNativeBridge.QBConst;
-using QBNativeBridge.QBVar;
-using QBNativeBridge.QBBiz;
-using QBNativeBridge.QBObj;
 
 namespace QuickBooks.AppShell.Plugins.Payments
 {

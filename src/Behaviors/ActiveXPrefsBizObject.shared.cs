@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using AppShellCore.Plugins;
 using ManagedCommon.Utils.Tracing;
 using QBBizObjects.Utils;
 using ManagedCommon.Utils;

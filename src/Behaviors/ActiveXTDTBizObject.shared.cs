@@ -1,4 +1,3 @@
-using AppShellCore.Plugins;
 using ManagedCommon.Utils.Tracing;
 using QBBizObjects.Utils;
 using ManagedCommon.Utils;

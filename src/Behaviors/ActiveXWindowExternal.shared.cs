@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AppShellCore.Plugins;
 using ManagedCommon.Utils.Tracing;
 using QBBizObjects.Utils;
 using ManagedCommon.Utils;

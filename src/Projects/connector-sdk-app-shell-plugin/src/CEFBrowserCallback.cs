@@ -1,4 +1,3 @@
-using AppShellUtils;
 using BrowserCore.Interfaces;
 using ManagedCommon.Utils.Tracing;
 using Newtonsoft.Json;
@@ -11,7 +10,6 @@ using System.Web;
 
 using ManagedCommon.Utils;
 using System.Linq;
-using WebConnectorBridge;
 using static QuickBooks.AppShell.Plugins.Common.NativeCallbackForwarder;
 using System.Diagnostics;
 

@@ -1,4 +1,3 @@
-using AppShellUtils;
 using BrowserCore.Interfaces;
 using System;
 using System.Dynamic;

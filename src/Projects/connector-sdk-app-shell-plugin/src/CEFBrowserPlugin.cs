@@ -1,4 +1,3 @@
-using AppShellUtils;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
 using Newtonsoft.Json;

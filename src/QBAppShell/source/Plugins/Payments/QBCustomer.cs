@@ -6,7 +6,6 @@ namespace QuickBooks.AppShell.Plugins.Payments
     using Newtonsoft.Json;
     using ManagedCommon.Utils.Tracing;
     using QuickBooks.Browser;
-    using QBBizObjects.Transaction;
     using System.Windows.Controls;
     using QBBizObjects.Utils;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using AppShellCore;
 using ManagedCommon.Utils.Tracing;
 using System.Web;
 using ManagedCommon.Utils;

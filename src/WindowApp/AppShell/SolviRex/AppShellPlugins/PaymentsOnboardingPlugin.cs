@@ -1,4 +1,3 @@
-using AppShellCore;
 using ManagedCommon.Utils.Tracing;
 using Newtonsoft.Json;
 using QuickBooks.AppShell.Plugins.Common;

@@ -5,9 +5,7 @@ using System.Web;
 using Newtonsoft.Json;
 
 using ManagedCommon.Utils;
-using ManagedCommon.Utils.ErrorHandler;
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.Utils.DceFrameworkWrapper; 
 using QBBizObjects.Utils;
 
 namespace QuickBooks.AppShell.Plugins.Payments

@@ -1,8 +1,5 @@
-using com.intuit.iix.framework.databinding;
-using com.intuit.fenrivex.browser;
-using com.intuit.QBBizObjects.BizIntrface.Payments;
 
-namespace FenriVex.AppShell.Plugins.CEFBrowserPlugin
+namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
 {
     [AppShellJSObject("CEFBrowserPlugin", "AuthenticateFromQBDT")]
     internal class CEFBrowserPluginAuthenticateFromQBDT : QBBizObjects.BizInterOps.Payments.AuthenticateFromQBDT

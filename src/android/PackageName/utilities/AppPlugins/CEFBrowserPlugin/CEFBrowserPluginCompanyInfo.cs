@@ -1,8 +1,5 @@
-using com.intuit.fenrivex.browser;
-using com.intuit.iix.framework.databinding;
-using com.intuit.QBBizObjects.BizIntrface.Payments;
 
-namespace FenriVex.AppShell.Plugins.CEFBrowserPlugin
+namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
 {
     [AppShellJSObject("CEFBrowserPlugin", "PaymentsCompanyInfo")]
     internal class CEFBrowserPluginCompanyInfo : QBBizObjects.BizInterOps.Payments.PaymentsCompanyInfo

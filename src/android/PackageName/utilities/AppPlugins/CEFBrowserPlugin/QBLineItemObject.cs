@@ -1,12 +1,10 @@
-using com.intuit.iix.framework.databinding;
-using com.intuit.fenrivex.browser;
 using QBBizObjects.BizInterOps.Payments;
-using FenriVex.AppShell.Plugins.Payments;
+using QuickBooks.AppShell.Plugins.Payments;
 
-namespace FenriVex.AppShell.Plugins.CEFBrowserPlugin
+namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
 {
     [AppShellJSObject("CEFBrowserPlugin", "QBLineItem")]
-    class QBLineItemObject : FenriVex.AppShell.Plugins.Payments.QBLineItem
+    class QBLineItemObject : QuickBooks.AppShell.Plugins.Payments.QBLineItem
     {
     }
 }

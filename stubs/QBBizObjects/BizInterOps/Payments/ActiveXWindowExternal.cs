@@ -1,0 +1,7 @@
+// Stand-in for QuickBooks' payments business objects (QBBizObjects): ActiveXWindowExternal; src/ calls none of its members.
+namespace QBBizObjects.BizInterOps.Payments
+{
+    public partial class ActiveXWindowExternal
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for QuickBooks' payments business objects (QBBizObjects): PaymentsOnboarding, values for the page from
+// [PaymentsOnboarding] of the settings file.
+namespace QBBizObjects.BizInterOps.Payments
+{
+    using StandIns;
+
+    public partial class PaymentsOnboarding
+    {
+        public string getValueByKey(string key) => StandIn.Value("PaymentsOnboarding", key);
+    }
+}
