@@ -43,8 +43,9 @@ namespace AppShellHost
                 window.ReadSettings(windowType.GetCustomAttributes<AppShellPluginAttribute>().First(a => a.PluginId == pluginId));
             }
 
-            Type callbackType = types.FirstOrDefault(t => typeof(IBrowserCallback).IsAssignableFrom(t) &&
-                t.GetCustomAttributes<AppShellCallbackAttribute>().Any(a => a.PluginId == pluginId));
+            // the attribute first: IsAssignableFrom loads the type's fields, and a field of a WPF type fails under Mono
+            Type callbackType = types.FirstOrDefault(t => t.GetCustomAttributes<AppShellCallbackAttribute>().Any(a => a.PluginId == pluginId) &&
+                typeof(IBrowserCallback).IsAssignableFrom(t));
             if (callbackType != null)
             {
                 window.Callback = (IBrowserCallback)Activator.CreateInstance(callbackType, true);
