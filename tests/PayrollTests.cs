@@ -103,12 +103,12 @@ namespace Tests
         public void GuidelineApprovalPageEnablesWorkforceUnlessDoneOrAssisted()
         {
             const string Page = "[INI:PayrollHcmOiiLoginPlugin]\nURL=https://payroll.test/onboard/approval/complete\n";
-            StandInSettings.Write(Page + "[ProxyToQb]\nPref.isRealmUpdatedInPSP=TRUE\nPref.HCM_PROSPECT_CREATED=T\n");
+            StandInSettings.Write(Page + "[Preferences]\nisRealmUpdatedInPSP=TRUE\nHCM_PROSPECT_CREATED=T\n");
             PluginWindow.Open("PayrollHcmOiiLoginPlugin").Close();
             Assert.Contains("QuickBooks: ExecQBCommand qbw:guideline_ews_soap_request?request=enableWorkforce", StandIn.Records);
             Assert.DoesNotContain(StandIn.Records, r => r.Contains("updateRealm") || r.Contains("UpdateProspectStatus"));
 
-            StandInSettings.Write(Page + "[ProxyToQb]\nPref.isWorkforceEnabledInPSP=true\n");
+            StandInSettings.Write(Page + "[Preferences]\nisWorkforceEnabledInPSP=true\n");
             PluginWindow.Open("PayrollHcmOiiLoginPlugin");
             Assert.DoesNotContain(StandIn.Records, r => r.Contains("enableWorkforce"));
 
@@ -148,7 +148,7 @@ namespace Tests
         {
             StandInSettings.Write(Camps + "[FeaturesBridge]\nGetRealmId=4620816365\n" +
                 "getPrimaryContactDetails={\"firstName\":\"Kim\",\"lastName\":\"Lee\",\"maskedEmailAddress\":\"k***@example.com\"}\n" +
-                "[ProxyToQb]\nIUSUserId=123145678901\nIsAdminUser=1\n[HydrationV2]\nURL=https://hydrate.test/v2\n[QBBrowser]\nHydration=1\n" +
+                "[ProxyToQb]\nIUSUserId=123145678901\nIsAdminUser=1\n[HydrationV2]\nURL=https://hydrate.test/v2\n[QBBrowser]\ndoQBDTODHydration=1\n" +
                 "[Cookies]\nqbn.authid=9130355097612345\n");
             PluginWindow window = PluginWindow.Open("PayrollLegacyToSymphonyPlugin");
 
