@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FenriVex.AppShell.Plugins.Common;
-using FenriVex.AppShell.Plugins.ShippingManager;
+using QuickBooks.AppShell.Plugins.Common;
+using QuickBooks.AppShell.Plugins.ShippingManager;
 using System;
 using System.Runtime.InteropServices;
 
-namespace FenriVex.AppShell.Plugins.ShippingManagerSetupPlugin
+namespace QuickBooks.AppShell.Plugins.ShippingManagerSetupPlugin
 {
     [AppShellJSObject("ShippingManager", PluginId = "ShippingManagerSetupPlugin")]
     class ShippingManagerBusinessLogic : CommonBusinessLogic
@@ -285,7 +285,7 @@ namespace FenriVex.AppShell.Plugins.ShippingManagerSetupPlugin
         {
             try
             {
-                var browserControl = FenriVex.Browser.QBBrowser.Instance.GetBrowserControl(browserInstanceId);
+                var browserControl = QuickBooks.Browser.QBBrowser.Instance.GetBrowserControl(browserInstanceId);
                 if (browserControl != null)
                 {
                     browserControl.Dispatcher.Invoke(delegate
@@ -311,7 +311,7 @@ namespace FenriVex.AppShell.Plugins.ShippingManagerSetupPlugin
 
             try
             {
-                var browserControl = FenriVex.Browser.QBBrowser.Instance.GetBrowserControl(browserInstanceId);
+                var browserControl = QuickBooks.Browser.QBBrowser.Instance.GetBrowserControl(browserInstanceId);
                 if (browserControl != null)
                 {
                     browserControl.Dispatcher.Invoke(delegate

@@ -1,5 +1,4 @@
 using BrowserCore.Interfaces;
-using QB.App;
 using QuickBooks.AppShell;
 using QuickBooks.AppShell.Plugins.Common;
 using System;
@@ -8,12 +7,9 @@ using System.Linq;
 using System.Web;
 using System.Windows.Media.Animation;
 
-using static QuickBooks.AppShell.Plugins.Common.AppConstants;
 using ManagedCommon.Utils.Tracing;
 using System.Windows;
 
-using QBNativeBridge.BusinessModel.QBDataStructManaged;
-using QBNativeBridge.BusinessModel.QBDataStructManaged.Types;
 using System.Runtime.InteropServices;
 using ManagedCommon.Utils;
 

@@ -3,14 +3,12 @@ using System.Diagnostics;
 using System.Security.Principal;
 using System.Dynamic;
 
-using BrowserCore.Metadata;
 using BrowserCore.Interfaces;
 
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;
 using System.Runtime.InteropServices;
 using BrowserCore;
-using BrowserCore.V1.BrowserCore.Interfaces;
 
 namespace SolviRex.SamplePlugin
 {

@@ -1,6 +1,5 @@
 using BrowserCore.Interfaces;
 using Newtonsoft.Json;
-using QB.App;
 using QuickBooks.AppShell;
 using QuickBooks.AppShell.Plugins.Common;
 using System;
@@ -9,12 +8,9 @@ using System.Linq;
 using System.Web;
 using System.Windows.Media.Animation;
 
-using static QuickBooks.AppShell.Plugins.Common.AppConstants;
 using ManagedCommon.Utils.Tracing;
 using System.Windows;
 
-using QBNativeBridge.BusinessModel.QBDataStructManaged;
-using QBNativeBridge.BusinessModel.QBDataStructManaged.Types;
 
 namespace QuickBooks.AppShell.Plugins.ShippingManager
 {

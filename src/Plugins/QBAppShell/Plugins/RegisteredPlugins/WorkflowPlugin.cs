@@ -1,5 +1,4 @@
 using System;
-using BrowserCore.Metadata;
 using BrowserCore.Interfaces;
 using QuickBooks.AppShell;
 using System.Runtime.InteropServices;
