@@ -5,11 +5,6 @@ namespace ManagedCommon.Utils
 
     public partial class ProxyToQb
     {
-        public string GetIUSRealmId()
-        {
-            return StandIn.Value("ProxyToQb", "IUSRealmId");
-        }
-
         public string GetCompanyNameForEmail()
         {
             return StandIn.Value("ProxyToQb", "CompanyNameForEmail");

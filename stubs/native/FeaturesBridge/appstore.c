@@ -13,7 +13,6 @@ FB_STR(GetCompanyFileNameAndPath)
 FB_BOOL(IsOAuth2HeaderValid)
 FB_STR(GetWC3MachineIdentifierFromConfigDataFile)
 FB_STR(GetVendorList)
-FB_STR(GetUserList)
 FB_STR(GetMachineID)
 
 void WriteToDBSOFW(const char *args)
