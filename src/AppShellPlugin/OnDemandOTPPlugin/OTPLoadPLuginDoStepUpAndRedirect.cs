@@ -177,10 +177,10 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
     {
         public override String getUrlAfterPreMFACheck()
         {
-            string mfaUrl = OIIMFAAndRedirectPlugin.getMFAURL();
+            string mfaUrl = OTPLoadPLuginDoStepUpAndRedirect.getMFAURL();
             if (this.isCollectionOnly() && QBProxy.getRegisteredPhoneCount() != 0)
             {
-                mfaUrl = removePolicyFromURLForPlugin(OIIMFAAndRedirectPlugin.getMFAURL(), "OnDemandOTPPlugin");
+                mfaUrl = removePolicyFromURLForPlugin(OTPLoadPLuginDoStepUpAndRedirect.getMFAURL(), "OnDemandOTPPlugin");
             }
             return mfaUrl;
         }

@@ -1,5 +1,3 @@
-using QuickBooks.AppShell.Engine.Services.LeftPane;
-
 namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
     {
     public static class Defaults

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web;
-using QuickBooks.Core.Utils;
 using ManagedCommon.Utils.Tracing;
 
 namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
@@ -310,6 +309,10 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
             if (uriBuilder.Query != null && uriBuilder.Query.Length > 1)
             {
                 redirectURLParams.Append("&");
+            }
+            else
+            {
+                redirectURLParams.Append("?");
             }
 
             redirectURLParams.Append("PID=");

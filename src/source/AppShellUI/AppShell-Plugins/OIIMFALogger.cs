@@ -1,5 +1,4 @@
 using ManagedCommon.Utils.Tracing;
-using QuickBooks.Core.Utils;
 using System.Text;
 
 namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
@@ -14,7 +13,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
             ERROR
         }
 
-        public static void LogOIIMFAMessage(MessageType messageType, string functionality, string message, string trackerId, string paramInfo, bool logToSplunk =false, string classTypeName = "")
+        public static void LogOIIMFAMessage(MessageType messageType, string functionality, string message, string trackerId = null, string exceptionDetail = null, bool logToSplunk =false, string classTypeName = "")
         {
             StringBuilder consolidatedMessage = new StringBuilder();
 
@@ -45,7 +44,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
                 consolidatedMessage.Append("; MSG =");
                 consolidatedMessage.Append(message);
                 consolidatedMessage.Append("; PI =");
-                consolidatedMessage.Append(paramInfo);
+                consolidatedMessage.Append(exceptionDetail);
                 consolidatedMessage.Append("; TID =");
                 consolidatedMessage.Append(trackerId);
 

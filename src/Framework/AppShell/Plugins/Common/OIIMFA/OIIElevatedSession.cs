@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using System.Web;
 using QuickBooks.Browser;
-using QuickBooks.PackageSystem;
 namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 {
     /// <summary>

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using System.Web;
 using ManagedCommon.Utils.Tracing;
 using QuickBooks.Browser;
-using QuickBooks.PackageSystem;
 
 using ROAHelper.Model;
 using ROAHelper.Utils;

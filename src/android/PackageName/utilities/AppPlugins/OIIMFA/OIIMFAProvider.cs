@@ -1,11 +1,6 @@
 using System;
 using System.Text;
 using System.Web;
-using com.intuit.iix.authentication.common;
-using com.intuit.fenrivex.browser;
-using com.intuit.fenrivex.browser.logging;
-using com.intuit.qbse.ipp;
-using com.intuit.qbse.ipp.Security;
 
 /// <summary>
 /// This is the Implementation for OIIMFA Provider
@@ -14,7 +9,7 @@ using com.intuit.qbse.ipp.Security;
 /// General MFA APIs are also in this file.
 /// </summary>
 
-namespace FenriVex.AppShell.Plugins.Common.OIIMFA
+namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 {
     public class OIIMFAProvider : IMFAProvider, IMFAProviderInternal, IMFAPlugin
     {

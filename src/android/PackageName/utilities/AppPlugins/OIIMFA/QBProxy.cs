@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// None of these calls can be used widely.
 /// </summary>
 
-namespace FenriVex.AppShell.Plugins.Common.OIIMFA
+namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 {
     class QBProxy
     {
