@@ -9,7 +9,7 @@ namespace IPPLogin.Utils.Hydration
         public static string GetHydrationURLFromIAMOAuth2(string url)
         {
             StandIn.Record("Hydration", "GetHydrationURLFromIAMOAuth2 " + url);
-            return ROAHelper.Utils.HydrationV2.Core.Hydrate(StandIn.Value("Hydration", "IAMOAuth2URL"), StandIn.Value("ProxyToQb", "IUSUserId"), string.Empty, url);
+            return ROAHelper.Utils.HydrationV2.Core.Hydrate(StandIn.Value("Hydration", "IAMOAuth2URL"), null, null, url);
         }
     }
 }

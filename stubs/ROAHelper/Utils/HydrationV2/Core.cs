@@ -3,6 +3,7 @@
 namespace ROAHelper.Utils.HydrationV2
 {
     using System;
+    using System.Text;
     using ROAHelper.Model;
     using StandIns;
 
@@ -14,15 +15,24 @@ namespace ROAHelper.Utils.HydrationV2
             return new HydV2Result(Hydrate(StandIn.Value("HydrationV2", "URL"), userId, realmId, url));
         }
 
-        /// <summary>The URL a hydration service hands back: its own URL carrying the user, the realm and the target.</summary>
+        /// <summary>The URL a hydration service hands back: its own URL carrying the user and the realm (when given) and
+        /// the target.</summary>
         internal static string Hydrate(string service, string userId, string realmId, string url)
         {
             if (string.IsNullOrEmpty(service))
             {
                 return string.Empty;
             }
-            return service + (service.Contains("?") ? "&" : "?") + "userId=" + Uri.EscapeDataString(userId ?? string.Empty) +
-                "&realmId=" + Uri.EscapeDataString(realmId ?? string.Empty) + "&url=" + Uri.EscapeDataString(url ?? string.Empty);
+            var hydrated = new StringBuilder(service).Append(service.Contains("?") ? "&" : "?");
+            if (!string.IsNullOrEmpty(userId))
+            {
+                hydrated.Append("userId=").Append(Uri.EscapeDataString(userId)).Append("&");
+            }
+            if (!string.IsNullOrEmpty(realmId))
+            {
+                hydrated.Append("realmId=").Append(Uri.EscapeDataString(realmId)).Append("&");
+            }
+            return hydrated.Append("url=").Append(Uri.EscapeDataString(url ?? string.Empty)).ToString();
         }
     }
 }
