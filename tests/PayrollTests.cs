@@ -152,10 +152,10 @@ namespace Tests
                 "[Cookies]\nqbn.authid=9130355097612345\n");
             PluginWindow window = PluginWindow.Open("PayrollLegacyToSymphonyPlugin");
 
-            Assert.Equal("https://hydrate.test/v2?userId=123145678901&realmId=4620816365&target=" +
+            Assert.Equal("https://hydrate.test/v2?userId=123145678901&realmId=4620816365&url=" +
                 Uri.EscapeDataString("https://camps.test/app/index.html?LK=123456789012345&src=&payrollLK="), window.Call("LToSBridge", "getCampsURL"));
             Assert.Equal(true, window.Call("LToSBridge", "performLoginAndHydration", "b-7", "{\"flow\":\"ltos\"}"));
-            Assert.Contains("QBBrowser: doQBDTODHydration b-7 REQUEST_AUTHTOKEN {\"flow\":\"ltos\"}", StandIn.Records);
+            Assert.Contains("QBBrowser: doQBDTODHydration REQUEST_AUTHTOKEN b-7 -> all {\"flow\":\"ltos\"}", StandIn.Records);
             Assert.Equal(true, window.Call("LToSBridge", "isQBDTAdminUser"));
             Assert.Equal(", Kim Lee (k***@example.com), ", window.Call("LToSBridge", "getPrimaryContactInfo"));
 

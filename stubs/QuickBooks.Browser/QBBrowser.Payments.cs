@@ -1,4 +1,4 @@
-// Stand-in for the AppShell host: the browser manager's native callback ids and on-demand login.
+// Stand-in for the AppShell host: the browser manager's native callback ids.
 namespace QuickBooks.Browser
 {
     using StandIns;
@@ -9,13 +9,6 @@ namespace QuickBooks.Browser
         public string GetNativeCallbackID(string browserInstanceId)
         {
             return StandIn.Value("QBBrowser", "NativeCallbackID");
-        }
-
-        /// <summary>Signs the user in and hydrates the browser: recorded; answered from [QBBrowser] doQBDTODHydration.</summary>
-        public bool doQBDTODHydration(string browserInstanceId, string targetBrowserInstanceId, MessageType messageType, string message)
-        {
-            StandIn.Record("QBBrowser", "doQBDTODHydration " + browserInstanceId + " " + messageType + " " + message);
-            return StandIn.Flag("QBBrowser", "doQBDTODHydration");
         }
     }
 }

@@ -6,7 +6,6 @@
 #include <stdlib.h>
 #include <string.h>
 
-FB_STR(GetIAMUserId)
 FB_STR(SNSGetUserControlError)
 FB_STR(SNSGetClosingDate)
 FB_STR(SNSGetInitData)
