@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using ManagedCommon.QBEnvironment;
 using QuickBooks.AppShell.Plugins.Common;
 using ManagedConfigEngine;
-using ManagedCore;
 
 namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 {

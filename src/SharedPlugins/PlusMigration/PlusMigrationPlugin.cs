@@ -99,7 +99,7 @@ namespace QuickBooks.AppShell.Plugins.PlusMigration
 
                 strIPDURL = SafeValue("URL", "");
 
-                if (Helper.IsNullOrEmpty(strIPDURL))
+                if (string.IsNullOrEmpty(strIPDURL))
                 {
                     //IPD - Plus Migration                                      
                     if (this.objAccountDetails.GetQBFlavor().ToLower().Contains("pro") && !this.objAccountDetails.GetQBFlavor().ToLower().Contains("superpro") && !this.objAccountDetails.GetQBFlavor().ToLower().Contains("professional"))

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
-using MultiEntity.Managed;
 
 namespace QuickBooks.AppShell.Plugins.Camps
 {

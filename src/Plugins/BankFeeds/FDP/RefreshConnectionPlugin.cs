@@ -1,8 +1,5 @@
 using System;
 using System.Dynamic;
-using CefSharp;
-using ManagedCommon.EntityManager.DCEAbstractions;
-using ManagedCommon.EntityManager.DomainBusinessEntities;
 using Newtonsoft.Json;
 using QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin;
 using BrowserCore.Interfaces;

@@ -84,7 +84,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 
                 foreach (SdkListofListIdToRecNum so in objects)
                 {
-                    so.CoaRecNum = GetInternalRecNumFromListIDForCOA(so.ListId);
+                    so.CoaRecNum = GetInternalRecNumFromListIDForCOA(so.ListId).ToString();
                 }
 
                 return JsonConvert.SerializeObject(objects);

@@ -1,6 +1,5 @@
 using System;
 using ManagedCommon.Utils.Tracing;
-using QuickBooks.Core.Utils;
 using QuickBooks.Browser;
 using System.Windows.Controls;
 

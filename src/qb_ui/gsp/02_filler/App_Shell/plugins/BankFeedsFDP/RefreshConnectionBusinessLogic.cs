@@ -16,7 +16,7 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
             try
             {
                 String fileName = GetLogFileDirectory();
-                BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(AppName.REFRESH_CONNECTION), jsonPayload);
+                BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(FdpWidgetType.RefreshConnection), jsonPayload);
                 if (BankFeedsFdpUtil.IsWidgetLoggingEnabled())
                 {
                     File.WriteAllText(fileName + "JSonRefreshConnectionPayload.dat", jsonPayload);

@@ -6,7 +6,6 @@ using QuickBooks.AppShell.Plugins.Common;
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;
 using QuickBooks.Browser;
-using QuickBooks.Browser.Resources;
 using QuickBooks.Browser.Utils;
 
 namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
@@ -22,10 +21,10 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
       try
       {
         string addConnectionJSonFileName = "JSonAddConnectionErrorPayload.dat";
-        if (status == (int)AddConnectionWidgetConstants.ERR_OK)
+        if (status == (int)BankFeedsFdpConstants.statusSuccess)
         {
           addConnectionJSonFileName = "JSonAddConnectionSuccessPayload.dat";
-          BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(AppName.ADD_CONNECTION), jsonPayload);
+          BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(FdpWidgetType.AddConnection), jsonPayload);
         }
         else
         {

@@ -16,7 +16,7 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
             try
             {
                 String fileName = GetLogFileDirectory();
-                BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(AppName.MANAGE_CONNECTION), jsonPayload);
+                BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(FdpWidgetType.ManageConnection), jsonPayload);
                 if (BankFeedsFdpUtil.IsWidgetLoggingEnabled())
                 {
                     File.WriteAllText(fileName + "JSonManageConnectionPayload.dat", jsonPayload);
@@ -32,7 +32,7 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
         {
             try
             {
-                BankFeedsWidgetResponseManager.GetInstance.SetExtenalBrowserProviderId(Convert.ToInt32(AppName.MANAGE_CONNECTION), providerID);
+                BankFeedsWidgetResponseManager.GetInstance.SetExtenalBrowserProviderId(Convert.ToInt32(FdpWidgetType.ManageConnection), providerID);
                 
             }
             catch (Exception ex)

@@ -1,0 +1,8 @@
+// Stand-in for the AppShell host: the kinds of message the browser manager sends to a browser window.
+namespace QuickBooks.Browser
+{
+    public enum MessageType
+    {
+        EVENT_ONDEMAND_LOGINANDHYDRATE
+    }
+}
