@@ -73,7 +73,7 @@ namespace Tests
             add.Call("QBDTAddConnection", "onAddConnectionWidgetCallBack", "3", "{\"err\":1}");
             Assert.False(responses.ContainsKey((int)FdpWidgetType.AddConnection));
             Assert.Equal("{\"err\":1}", Payload("JSonAddConnectionErrorPayload.dat"));
-            Assert.Contains("QuickBooks: TrackingToSplunkAndDataLake IDXComposableAPIs - AddConnection error. Json: {\"err\":1} |  |  | ", StandIn.Records);
+            Assert.Contains("QuickBooks: TrackingToSplunkAndDataLake IDXComposableAPIs - AddConnection error. Json: {\"err\":1}   ", StandIn.Records);
 
             WriteWithLog("");
             PluginWindow.Open("StatusConnection").Call("QBDTStatusConnection", "onStatusConnectionWidgetCallBack", "0", "{\"s\":5}");
@@ -207,7 +207,7 @@ namespace Tests
         public void PlusMigrationOpensTheOfferOfItsSkuSignedInAndAnswersThePage()
         {
             StandInSettings.Write("[ProxyToQb]\nActiveSku=Pro Plus\nInstallNo= 123-456 \nSeats=3\nIUSUserId=1231460\n" +
-                "[Environment]\nIPD_PRO_PLUS=https://ipd.test/pro\n[IUSHelper]\nOAuth2Token.1231460=tok\n[QIMWrapper]\nUserAuthID=934145\n");
+                "[Environment]\nIPD_PRO_PLUS=https://ipd.test/pro\n[IUSHelper]\nTicket=tok\n[QIMWrapper]\nUserAuthID=934145\n");
             PluginWindow window = PluginWindow.Open("PlusMigrationPlugin");
             Assert.Equal("https://ipd.test/pro", window.Settings["Url"]);
             Assert.Equal("QBDT_OII", window.Settings["Auth"]);

@@ -1,8 +1,8 @@
-// Stand-in for the AppShell host: the kinds of message the browser manager sends to a browser window.
+// Stand-in for the AppShell host: the kinds of message the browser manager sends to QuickBooks.
 namespace QuickBooks.Browser
 {
     public enum MessageType
     {
-        EVENT_ONDEMAND_LOGINANDHYDRATE
+        EVENT_ONDEMAND_LOGINANDHYDRATE,
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for QuickBooks' environment (the cloud service endpoints): base URLs from [Environment] of the settings file.
+// Stand-in for QuickBooks' environment settings: base URLs from [Environment] of the settings file.
 namespace ManagedCommon.QBEnvironment
 {
     using StandIns;
@@ -10,6 +10,7 @@ namespace ManagedCommon.QBEnvironment
             return new QBEnvironment();
         }
 
+        /// <summary>The base URL of a service key (e.g. DTM_PLUGIN): [Environment] key.</summary>
         public string ReadBaseURLForKey(string key)
         {
             return StandIn.Value("Environment", key);

@@ -1,4 +1,4 @@
-// Stand-in for QuickBooks' native bridge: the company-file reader that JS objects derive from (no member is called).
+// Stand-in for QuickBooks' native bridge data-access object CompanyFileInfoReader: a base of JS objects; src/ calls none of its members.
 namespace QBNativeBridge.DataAccess
 {
     public partial class CompanyFileInfoReader

@@ -1,4 +1,5 @@
-// Stand-in for QuickBooks' ROA helper: Intuit identity (IUS) sign-in from [IUSHelper] of the settings file.
+// Stand-in for the host's IUS (Intuit identity) client: the signed-in user's ticket is [IUSHelper] Ticket of the
+// settings file.
 namespace ROAHelper.Utils
 {
     using System.Net;
@@ -7,17 +8,15 @@ namespace ROAHelper.Utils
 
     public partial class IUSHelper
     {
-        /// <summary>The OAuth2 header of a signed-in user ([IUSHelper] OAuth2Token.&lt;user id&gt;); null when not signed in.</summary>
+        /// <summary>The OAuth2 header of the user; null when the user is not signed in (no user or no ticket).</summary>
         public static WebHeaderCollection GetOAuth2Header(IUSOptions options)
         {
-            string token = StandIn.Value("IUSHelper", "OAuth2Token." + options.UserId);
-            if (token.Length == 0)
+            string ticket = StandIn.Value("IUSHelper", "Ticket");
+            if (string.IsNullOrEmpty(options?.UserId) || ticket.Length == 0)
             {
                 return null;
             }
-            var header = new WebHeaderCollection();
-            header[HttpRequestHeader.Authorization] = "Bearer " + token;
-            return header;
+            return new WebHeaderCollection { { HttpRequestHeader.Authorization, "Bearer " + ticket } };
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for QuickBooks' Intuit-account (QIM) wrapper: the signed-in user from [QIMWrapper] of the settings file.
+// Stand-in for QuickBooks' identity manager wrapper: the signed-in user from [QIMWrapper] of the settings file.
 namespace LeftNavigationPane.MyApplications.Model
 {
     using StandIns;

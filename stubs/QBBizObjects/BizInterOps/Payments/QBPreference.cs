@@ -1,4 +1,4 @@
-// Stand-in for QuickBooks' business objects: the preference object that JS objects derive from (no member is called).
+// Stand-in for QuickBooks' payments business objects (QBBizObjects): QBPreference; src/ calls none of its members.
 namespace QBBizObjects.BizInterOps.Payments
 {
     public partial class QBPreference
