@@ -3,7 +3,7 @@ namespace ROAHelper.Model
 {
     public partial class IUSOptions
     {
-        public IUSOptions(string userName, bool isPayments)
+        public IUSOptions(string userName, bool isPayments = false, string realmId = null)
         {
             UserName = userName;
             IsPayments = isPayments;
