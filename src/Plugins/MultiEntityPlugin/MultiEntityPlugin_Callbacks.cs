@@ -9,26 +9,14 @@ using MultiEntity.Managed;
 using MultiEntity.Managed.DataModel;
 using MultiEntity.Managed.Utils;
 using System.Threading.Tasks;
-using ManagedCommon.Json.Parser;
-using CefSharp.Handler;
-using ManagedCommon.Utils.ApplicationState;
-using ManagedCommon.Utils.Json.Parser;
 using System.Security.Permissions;
 using System.Runtime.Remoting.Messaging;
 using System.Windows.Interop;
-using FenriVex.AppShell.Plugins.MultiEntityPlugin;
-using MultiEntity.Managed.PulseEvents;
-using FenriVex.MultiEntity.Communication;
-using ManagedCommon.ContentHandler;
-using ManagedCommon.Utils.Win32Api;
+using QuickBooks.AppShell.Plugins.MultiEntityPlugin;
 using System.Threading;
-using FenriVex.MultiEntity.Request;
-using FenriVex.Platform.Servers;
-using FenriVex.Common;
-using FenriVex.AppShell.Plugin.Helpers;
-using static FenriVex.AppShell.Plugins.MultiEntityPlugin.MultiEntityAsyncBusinessLogic;
+using static QuickBooks.AppShell.Plugins.MultiEntityPlugin.MultiEntityAsyncBusinessLogic;
 
-namespace FenriVex.AppShell.Plugins.MultiEntityPlugin
+namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 {
     [AppShellJSObject("MultiEntityAsync", PluginId = "MultiEntityPlugin")]
     internal class MultiEntityAsyncBusinessLogic

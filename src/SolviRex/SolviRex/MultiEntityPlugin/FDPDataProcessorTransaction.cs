@@ -279,7 +279,6 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 
             if (bContinue)
             {
-                InteropHelper interOpHelper = new InteropHelper();
       
                 IFile newTransactionFile = new InMemoryFile();
 

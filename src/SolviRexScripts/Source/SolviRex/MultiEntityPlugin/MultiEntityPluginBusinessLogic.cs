@@ -1,7 +1,6 @@
 using System;
 
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.Utils.General;
 
 
 using System.Windows;
@@ -10,16 +9,14 @@ using System.Runtime.InteropServices;
 using System.Xml.XPath;
 
 using Newtonsoft.Json;
-using FenriVex.AppShell;
-using FenriVex.AppShell.Core;
-using FenriVex.AppShell.Plugins.Common;
+using QuickBooks.AppShell;
+using QuickBooks.AppShell.Plugins.Common;
 using ManagedCommon.Utils;
-using BrowserInterfaces;
 
 using MultiEntity.Managed.DataModel;
 using MultiEntity.Managed;
 
-namespace FenriVex.AppShell.Plugins.MultiEntityPlugin
+namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 {
     /// <summary>
     /// This class is responsible for calling native code

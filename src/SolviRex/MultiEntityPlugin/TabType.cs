@@ -1,0 +1,9 @@
+namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
+{
+    internal enum TabType
+    {
+        Relations,
+        Transactions,
+        Count
+    }
+}

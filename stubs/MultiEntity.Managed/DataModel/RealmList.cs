@@ -1,0 +1,8 @@
+// Stand-in for the host's multi-entity library (MultiEntity.Managed): the data model of the documents exchanged between company files.
+namespace MultiEntity.Managed.DataModel
+{
+    public partial class RealmList
+    {
+        public string[] RealmIdList { get; set; }
+    }
+}

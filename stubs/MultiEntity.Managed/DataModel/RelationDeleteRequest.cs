@@ -1,0 +1,7 @@
+// Stand-in for the host's multi-entity library (MultiEntity.Managed): the data model of the documents exchanged between company files.
+namespace MultiEntity.Managed.DataModel
+{
+    public partial class RelationDeleteRequest : BaseRequest
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host's multi-entity library (MultiEntity.Managed): the data model of the documents exchanged between company files.
+namespace MultiEntity.Managed.DataModel
+{
+    public enum TxnType
+    {
+        CHECK = 1,
+        BILL = 2,
+        TRANSACTION_TRANSFER_FDP = 3
+    }
+}
