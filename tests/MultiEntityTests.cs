@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using AppShellHost;
 using MultiEntity.Managed;
 using MultiEntity.Managed.DataModel;
@@ -99,14 +100,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TransactionAnswerGoesToThePartnerAndFailsWhenTheRequestIsGone()
+        public async Task TransactionAnswerGoesToThePartnerAndFailsWhenTheRequestIsGone()
         {
             StandInSettings.Write("");
             string mine = NewRealm(), partner = NewRealm();
             // the partner's QuickBooks sends a transaction request
             var file = new InMemoryFile { Name = "transaction_transfer_req.json" };
             file.Data = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(new FileData { data = "{\"SrcRealmId\":\"" + partner + "\",\"Amount\":\"125.00\"}" }));
-            string fileId = MultiEntityManager.getInstance(partner).CreateRequest(mine, file).Result.Message;
+            string fileId = (await MultiEntityManager.getInstance(partner).CreateRequest(mine, file)).Message;
             var transactions = new MultiEntityPluginHelper(TabType.Transactions);
 
             var res = new GenericResponse();
