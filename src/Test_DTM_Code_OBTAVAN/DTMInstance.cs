@@ -1,7 +1,7 @@
 using ManagedCommon.Utils.Tracing;
 using System;
 
-namespace FenriVex.AppShell.Plugins.DTM
+namespace QuickBooks.AppShell.Plugins.DTM
 {
     public static class DTMInstance
     {

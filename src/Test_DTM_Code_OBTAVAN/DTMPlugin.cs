@@ -1,13 +1,13 @@
 using ManagedCommon.QBEnvironment;
 using ManagedCommon.Utils.Tracing;
 using Newtonsoft.Json;
-using FenriVex.AppShell.Plugins.Common;
-using FenriVex.AppShell.Plugins.DTM;
+using QuickBooks.AppShell.Plugins.Common;
+using QuickBooks.AppShell.Plugins.DTM;
 using ROAHelper.Utils;
 using System;
 using System.Linq;
 
-namespace FenriVex.AppShell.Plugins.DTM
+namespace QuickBooks.AppShell.Plugins.DTM
 {
     [AppShellCallback("DTM")]
     [AppShellPlugin("DTM", "", "MODAL", "None",

@@ -1,10 +1,10 @@
 using ManagedCommon.QBEnvironment;
 using ManagedCommon.Utils.Tracing;
 using Newtonsoft.Json;
-using FenriVex.AppShell.Plugins.Common;
+using QuickBooks.AppShell.Plugins.Common;
 using System;
 
-namespace FenriVex.AppShell.Plugins.DTM
+namespace QuickBooks.AppShell.Plugins.DTM
 {
     [AppShellPlugin("DTMPreMigrationChecklist", "", "MDI", "None",
         WindowTitle = "Checklist of things to do",

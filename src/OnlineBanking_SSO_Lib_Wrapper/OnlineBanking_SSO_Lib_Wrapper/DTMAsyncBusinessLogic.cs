@@ -11,10 +11,10 @@ using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FenriVex.AppShell.Plugins.Common;
-using FenriVex.Browser.Utils;
+using QuickBooks.AppShell.Plugins.Common;
+using QuickBooks.Browser.Utils;
 
-namespace FenriVex.AppShell.Plugins.DTM
+namespace QuickBooks.AppShell.Plugins.DTM
 {
     [AppShellJSObject ("DTMAsync", PluginId = "DTM")]
     class DTMAsyncBusinessLogic : CommonDTMAsyncBusinessLogic
@@ -1450,7 +1450,7 @@ namespace FenriVex.AppShell.Plugins.DTM
                     if(isBMFolder(folderPath))
                     {
                         deletedGuidList.Add(folderName);
-                        crashFree |= bmCleanupFile(folderName);
+                        crashFree &= bmCleanupFile(folderName);
                     }
                 }
                 if(crashCheck == false)

@@ -1,5 +1,3 @@
-using ManagedCommon.EntityManager.DCEAbstractions;
-using ManagedCommon.EntityManager.DomainBusinessEntities;
 
 namespace QuickBooks.AppShell.Plugins.DTM
 {

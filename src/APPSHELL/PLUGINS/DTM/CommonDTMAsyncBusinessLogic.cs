@@ -2,15 +2,11 @@ using System;
 using Newtonsoft.Json;
 
 using Newtonsoft.Json.Linq;
-using QBNativeBridge.FeaturesBridgeAPI;
-using QBPluginCommon.FeatureBridgeClientLib;
-using FenriVex.AppShell.Plugins;
-using FenriVex.AppShell.Plugins.Communication;
+using QuickBooks.AppShell.Plugins;
 using System.IO;
 using ManagedCommon.Utils.Tracing;
-using AppShellCore;
 
-namespace FenriVex.AppShell.Plugins.DTM
+namespace QuickBooks.AppShell.Plugins.DTM
 {
     class CommonDTMAsyncBusinessLogic
     {
@@ -454,7 +450,7 @@ namespace FenriVex.AppShell.Plugins.DTM
 
             try
             {
-                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DCEDTMBaseKey, "ModernisationEnabled");
+                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DTMConsts.DCEBaseKey, "ModernisationEnabled");
 
                 if (strModernizationEnabled == "1")
                 {
@@ -476,7 +472,7 @@ namespace FenriVex.AppShell.Plugins.DTM
             try
             {
                 string strPIIEncryptionEnabled = string.Empty;
-                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DCEDTMBaseKey, "PayrollPIIEncryptionEnabled");
+                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, "PayrollPIIEncryptionEnabled");
                 if (!string.IsNullOrEmpty(strPIIEncryptionEnabled) && (strPIIEncryptionEnabled == "0"))
                 {
                     isPIIEncryptionEnabled = false;

@@ -1,4 +1,3 @@
-using QuickBooks.Browser.Resources;
 using QuickBooks.Browser.Utils;
 
 namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
