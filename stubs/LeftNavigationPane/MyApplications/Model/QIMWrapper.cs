@@ -1,18 +1,13 @@
-// Stand-in for the host's QuickBooks identity manager (QIM): the signed-in user and company realm from [QIMWrapper].
+// Stand-in for QuickBooks' identity manager wrapper: the signed-in user from [QIMWrapper] of the settings file.
 namespace LeftNavigationPane.MyApplications.Model
 {
     using StandIns;
 
-    public static partial class QIMWrapper
+    public partial class QIMWrapper
     {
-        public static string GetSignedInUserName()
+        public static string GetUserAuthID()
         {
-            return StandIn.Value("QIMWrapper", "SignedInUserName");
-        }
-
-        public static string GetRealmId()
-        {
-            return StandIn.Value("QIMWrapper", "RealmId");
+            return StandIn.Value("QIMWrapper", "UserAuthID");
         }
     }
 }
