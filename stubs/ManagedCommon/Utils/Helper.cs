@@ -3,7 +3,7 @@ namespace ManagedCommon.Utils
 {
     using StandIns;
 
-    public static partial class Helper
+    public partial class Helper
     {
         public static void TrackingToSplunkAndDataLake(string eventName, string transId, string errorMsg, string remarks)
         {

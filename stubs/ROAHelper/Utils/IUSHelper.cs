@@ -7,7 +7,7 @@ namespace ROAHelper.Utils
     using ROAHelper.Model;
     using StandIns;
 
-    public static partial class IUSHelper
+    public partial class IUSHelper
     {
         /// <summary>The OAuth2 header of the user; null when the user is not signed in (no user or no ticket).</summary>
         public static WebHeaderCollection GetOAuth2Header(IUSOptions options)
