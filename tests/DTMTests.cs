@@ -122,7 +122,7 @@ namespace Tests
             window.Close();
             Assert.False(Directory.Exists(export));
             Assert.Contains("QuickBooks: ExecQBCommand qbw:close_company", StandIn.Records);
-            Assert.Contains("Splunk: TrackingToSplunkAndDataLake DTM_CLOSED |  |  | pageLoadCount=1", StandIn.Records);
+            Assert.Contains("QuickBooks: TrackingToSplunkAndDataLake DTM_CLOSED   pageLoadCount=1", StandIn.Records);
         }
 
         [Fact]
@@ -136,8 +136,8 @@ namespace Tests
             WriteBulkMigration("BMGetCyclicExpId=exp-9\nIsStandAloneToolEnabled=1\n[DCE:BulkMigration]\nBulkMigrationDisabled=1\n");
             PluginWindow.Open("DTM").Close();
             Assert.DoesNotContain(StandIn.Records, r => r.StartsWith("FeaturesBridge: BMCleanUpExportFolder"));
-            Assert.Equal(new[] { "Splunk: TrackingToSplunkAndDataLake DTM_STANDALONETOOL_BEANSTALK_CLOSED |  |  | ", "QuickBooks: ExecQBCommand qbw:close_company",
-                "Splunk: TrackingToSplunkAndDataLake DTM_CLOSED |  |  | pageLoadCount=1" }, StandIn.Records);
+            Assert.Equal(new[] { "QuickBooks: TrackingToSplunkAndDataLake DTM_STANDALONETOOL_BEANSTALK_CLOSED    ", "QuickBooks: ExecQBCommand qbw:close_company",
+                "QuickBooks: TrackingToSplunkAndDataLake DTM_CLOSED   pageLoadCount=1" }, StandIn.Records);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace AppShellHost
                 window.ReadSettings(windowType.GetCustomAttributes<AppShellPluginAttribute>().First(a => a.PluginId == pluginId));
             }
 
+            // the attribute first: IsAssignableFrom loads the type's fields, and a field of a WPF type fails under Mono
             Type callbackType = types.FirstOrDefault(t => t.GetCustomAttributes<AppShellCallbackAttribute>().Any(a => a.PluginId == pluginId) &&
                 typeof(IBrowserCallback).IsAssignableFrom(t));
             if (callbackType != null)

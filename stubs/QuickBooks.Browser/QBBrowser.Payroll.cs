@@ -11,12 +11,5 @@ namespace QuickBooks.Browser
             return StandIn.Value("Cookies", cookieName);
         }
 
-        /// <summary>Signs the browser in and hydrates it (a request to Intuit's servers): recorded; true when
-        /// [QBBrowser] Hydration is set.</summary>
-        public bool doQBDTODHydration(string browserInstanceId, string parentBrowserInstanceId, MessageType messageType, string message)
-        {
-            StandIn.Record("QBBrowser", "doQBDTODHydration " + browserInstanceId + " " + messageType + " " + message);
-            return StandIn.Flag("QBBrowser", "Hydration");
-        }
     }
 }

@@ -1,13 +1,14 @@
-// Stand-in for QuickBooks' managed helpers: tracking events go to Splunk and the data lake (a server), so they are recorded.
+// Stand-in for QuickBooks' managed helpers: the Splunk and data-lake tracking, recorded (it reaches a server).
 namespace ManagedCommon.Utils
 {
     using StandIns;
 
     public partial class Helper
     {
-        public static void TrackingToSplunkAndDataLake(string eventName, string transId, string errorMsg, string remarks)
+        /// <summary>One tracking event; some callers leave out the remarks.</summary>
+        public static void TrackingToSplunkAndDataLake(string eventName, string transId, string errorMsg, string remarks = "")
         {
-            StandIn.Record("Splunk", "TrackingToSplunkAndDataLake " + eventName + " | " + transId + " | " + errorMsg + " | " + remarks);
+            StandIn.Record("QuickBooks", "TrackingToSplunkAndDataLake " + eventName + " " + transId + " " + errorMsg + " " + remarks);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for QuickBooks' managed proxy: values from [ProxyToQb] and [ACE] of the settings file; commands are recorded.
 namespace ManagedCommon.Utils
 {
-    using System.Text;
     using StandIns;
 
     public partial class ProxyToQb
@@ -19,15 +18,9 @@ namespace ManagedCommon.Utils
             return payrollSubscriptionForTest;
         }
 
-        /// <summary>An ACE (entitlement/configuration) variable: [ACE] name.</summary>
-        public string GetACEVariableValue(string name)
-        {
-            return StandIn.Value("ACE", name);
-        }
 
         public string GetIUSRealmId() => StandIn.Value("ProxyToQb", "IUSRealmId");
 
-        public bool IsAdminUser() => StandIn.Flag("ProxyToQb", "IsAdminUser");
 
         public string GetCompanyName() => StandIn.Value("ProxyToQb", "CompanyName");
 
@@ -51,13 +44,6 @@ namespace ManagedCommon.Utils
 
         public string GetQBBuildNo() => StandIn.Value("ProxyToQb", "QBBuildNo");
 
-        /// <summary>A company preference kept in the company file: [ProxyToQb] Pref.name, appended to value.</summary>
-        public bool ReadPreferencesFromDB(string name, StringBuilder value, bool isUserPreference)
-        {
-            string pref = StandIn.Value("ProxyToQb", "Pref." + name);
-            value.Append(pref);
-            return pref.Length > 0;
-        }
 
         /// <summary>Sends a login/sync event to QuickBooks' tracking (Splunk): recorded.</summary>
         public void TrackLoginSync(string message)
@@ -65,12 +51,5 @@ namespace ManagedCommon.Utils
             StandIn.Record("QuickBooks", "TrackLoginSync " + message);
         }
 
-        /// <summary>Runs a QuickBooks command (qbw:...) through the command processor: recorded; true when QuickBooks
-        /// is set to take it.</summary>
-        public bool ProcessQBCommand(string command, bool synchronous)
-        {
-            StandIn.Record("QuickBooks", "ProcessQBCommand " + command);
-            return !StandIn.Flag("ProxyToQb", "RefuseCommands");
-        }
     }
 }
