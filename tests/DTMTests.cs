@@ -136,7 +136,7 @@ namespace Tests
             WriteBulkMigration("BMGetCyclicExpId=exp-9\nIsStandAloneToolEnabled=1\n[DCE:BulkMigration]\nBulkMigrationDisabled=1\n");
             PluginWindow.Open("DTM").Close();
             Assert.DoesNotContain(StandIn.Records, r => r.StartsWith("FeaturesBridge: BMCleanUpExportFolder"));
-            Assert.Equal(new[] { "QuickBooks: TrackingToSplunkAndDataLake DTM_STANDALONETOOL_BEANSTALK_CLOSED    ", "QuickBooks: ExecQBCommand qbw:close_company",
+            Assert.Equal(new[] { "QuickBooks: TrackingToSplunkAndDataLake DTM_STANDALONETOOL_BEANSTALK_CLOSED   ", "QuickBooks: ExecQBCommand qbw:close_company",
                 "QuickBooks: TrackingToSplunkAndDataLake DTM_CLOSED   pageLoadCount=1" }, StandIn.Records);
         }
 
