@@ -26,7 +26,7 @@ namespace Tests
                 Directory.Delete(data, true);
             }
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
-            StandInSettings.Write("[ProxyToQb]\nQBMajorVersion=34\n[FeaturesBridge]\nGetCompanyGuid=" + Guid + "\n" + ini);
+            StandInSettings.Write("[ProxyToQb]\nMajorVersion=34\n[FeaturesBridge]\nGetCompanyGuid=" + Guid + "\n" + ini);
             string root = Path.Combine(data, "Intuit", "BatchMigration", "34");
             Directory.CreateDirectory(root);
             return root;

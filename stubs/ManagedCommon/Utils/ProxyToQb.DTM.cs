@@ -7,7 +7,7 @@ namespace ManagedCommon.Utils
     {
         public int GetQBMajorVersion()
         {
-            return StandIn.Number("ProxyToQb", "QBMajorVersion");
+            return StandIn.Number("ProxyToQb", "MajorVersion");
         }
     }
 }
