@@ -14,7 +14,7 @@ namespace ROAHelper.Utils
             StandIn.Record("IUSHelper", "RefreshWebSessionSync " + options.UserName + (options.IsPayments ? " payments" : string.Empty));
         }
 
-        public static string GetHydrationURLWithUnscopedTicket(IUSOptions options, string url, string realmId)
+        public static string GetHydrationURLWithUnscopedTicket(IUSOptions options, string url, string realmId = null)
         {
             StandIn.Record("IUSHelper", "GetHydrationURLWithUnscopedTicket " + options.UserName + " " + realmId + " " + url);
             return HydrationV2.Core.Hydrate(StandIn.Value("IUSHelper", "HydrationURL"), options.UserName, realmId, url);
