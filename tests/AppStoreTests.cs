@@ -156,11 +156,5 @@ namespace Tests
             Assert.False(download.SilentDownloadEnable);
             Assert.Equal("", download.DownloadFilePath);
         }
-
-        private class DownloadItem : IBrowserDownloadItem
-        {
-            public string OriginalUrl => "https://files.test/form.pdf";
-            public string SuggestedFileName => "form.pdf";
-        }
     }
 }

@@ -164,12 +164,6 @@ namespace Tests
             Assert.Equal("", browser.Call("QBCustomer", "createCustomer", browser.BrowserId, "{\"name\":\"New\"}"));
             Assert.DoesNotContain(StandIn.Records, r => r.Contains("CreateCustomer"));
         }
-
-        private class DownloadItem : IBrowserDownloadItem
-        {
-            public string OriginalUrl => "https://pay.test/statement.pdf";
-            public string SuggestedFileName => "statement.pdf";
-        }
     }
 
     /// <summary>The Payments windows: Url and window settings from Context, the configuration and DCE.</summary>

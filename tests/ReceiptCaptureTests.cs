@@ -14,12 +14,6 @@ namespace Tests
         private const string Company = "[FeaturesBridge]\nGetRealmId=4620816365\nGetCompanyGuid=0F8A2C11-77D3-4E5B-A9C0-1B2C3D4E5F60\n";
         private const string Suffix = "realmId=4620816365&guid=0F8A2C11-77D3-4E5B-A9C0-1B2C3D4E5F60";
 
-        private class DownloadItem : IBrowserDownloadItem
-        {
-            public string OriginalUrl => "https://receipt-capture.example/export";
-            public string SuggestedFileName => "receipts.csv";
-        }
-
         [Fact]
         public void SASWindowUrlHapIdAndDownloadsFromTheSettings()
         {

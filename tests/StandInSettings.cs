@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BrowserCore.Interfaces;
 using StandIns;
 using Xunit;
 
@@ -17,5 +18,12 @@ namespace Tests
             Environment.SetEnvironmentVariable("QBDT_STANDIN", path);
             StandIn.ClearRecords();
         }
+    }
+
+    /// <summary>A file that a page asks to download.</summary>
+    class DownloadItem : IBrowserDownloadItem
+    {
+        public string OriginalUrl => "https://files.test/receipts.csv";
+        public string SuggestedFileName => "receipts.csv";
     }
 }
