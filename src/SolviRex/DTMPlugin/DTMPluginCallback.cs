@@ -48,8 +48,8 @@ namespace QuickBooks.AppShell.Plugins.DTM
         {
             try
             {
-                string bulkMigrationDisabled = ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationDisabled");
-                string cyclicExperienceDisabled = ConfigHelper.GetValueFromDCE("BulkMigration", "CyclicExperienceDisabled");
+                string bulkMigrationDisabled = ConfigHelper.GetValueFromDCE(feature: "BulkMigration", property: "BulkMigrationDisabled");
+                string cyclicExperienceDisabled = ConfigHelper.GetValueFromDCE(feature: "BulkMigration", property: "CyclicExperienceDisabled");
                 bool bBulkMigrationDisabled = !string.IsNullOrEmpty(bulkMigrationDisabled) && bulkMigrationDisabled.Equals("1", StringComparison.OrdinalIgnoreCase);
                 bool bCyclicExperienceDisabled = !string.IsNullOrEmpty(cyclicExperienceDisabled) && cyclicExperienceDisabled.Equals("1", StringComparison.OrdinalIgnoreCase);
                 if (!bBulkMigrationDisabled)

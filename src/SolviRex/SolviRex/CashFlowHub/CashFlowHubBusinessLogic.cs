@@ -84,7 +84,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 
                 foreach (SdkListofListIdToRecNum so in objects)
                 {
-                    so.CoaRecNum = GetInternalRecNumFromListIDForCOA(so.ListId).ToString();
+                    so.CoaRecNum = GetInternalRecNumFromListIDForCOA(so.ListId);
                 }
 
                 return JsonConvert.SerializeObject(objects);

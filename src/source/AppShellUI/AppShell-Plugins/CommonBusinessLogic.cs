@@ -22,9 +22,9 @@ namespace QuickBooks.AppShell.Plugins.Common
             return new ProxyToQb().GetIUSUserId();
         }
 
-        public int GetInternalRecNumFromListIDForCOA(string sdkListId)
+        public string GetInternalRecNumFromListIDForCOA(string sdkListId)
         {
-            return CommonPluginHelper.GetInternalRecNumFromListIDForCOA(sdkListId);
+            return CommonPluginHelper.GetInternalRecNumFromListIDForCOA(sdkListId).ToString();
         }
 
         public string getInstalledQBVersionsJSON(bool onlyMajorVersions)

@@ -8,9 +8,9 @@ namespace QuickBooks.AppShell.Plugins.Common
     /// <summary>The host's configuration, as the plug-ins read it: DCE values and QBW.INI values.</summary>
     static class ConfigHelper
     {
-        public static string GetValueFromDCE(string section, string key)
+        public static string GetValueFromDCE(string feature, string property)
         {
-            return new ProxyToQB().GetValueFromDCE(section, key);
+            return new ProxyToQB().GetValueFromDCE(feature, property);
         }
 
         public static void GetValueFromINI(string section, string key, out string value)
