@@ -18,7 +18,7 @@ static char *trim(char *s)
     return s;
 }
 
-char *si_str(const char *section, const char *key)
+static char *lookup(const char *section, const char *key)
 {
     const char *path = getenv("QBDT_STANDIN");
     FILE *f = path && *path ? fopen(path, "r") : NULL;
@@ -42,17 +42,40 @@ char *si_str(const char *section, const char *key)
     return found ? found : strdup("");
 }
 
-int si_int(const char *section, const char *key)
+/* the value of the key that fmt and its arguments make */
+static char *vlookup(const char *section, const char *fmt, va_list ap)
 {
-    char *v = si_str(section, key);
+    char key[4096];
+    vsnprintf(key, sizeof key, fmt, ap);
+    return lookup(section, key);
+}
+
+char *si_str(const char *section, const char *key, ...)
+{
+    va_list ap;
+    va_start(ap, key);
+    char *v = vlookup(section, key, ap);
+    va_end(ap);
+    return v;
+}
+
+int si_int(const char *section, const char *key, ...)
+{
+    va_list ap;
+    va_start(ap, key);
+    char *v = vlookup(section, key, ap);
+    va_end(ap);
     int n = atoi(v);
     free(v);
     return n;
 }
 
-int si_bool(const char *section, const char *key)
+int si_bool(const char *section, const char *key, ...)
 {
-    char *v = si_str(section, key);
+    va_list ap;
+    va_start(ap, key);
+    char *v = vlookup(section, key, ap);
+    va_end(ap);
     int b = strcmp(v, "1") == 0 || strcasecmp(v, "true") == 0;
     free(v);
     return b;

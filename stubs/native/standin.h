@@ -5,11 +5,13 @@
 #define STANDIN_H
 #include <stdint.h>
 
-/* The value of key in [section], as a malloc'd string ("" when missing): Mono frees returned strings with free(). */
-char *si_str(const char *section, const char *key);
-int si_int(const char *section, const char *key);
+/* The value of key in [section], as a malloc'd string ("" when missing): Mono frees returned strings with free().
+ * The key is formatted as printf does: a function whose answer depends on an argument reads "Name.<argument>". */
+#define SI_KEY __attribute__((format(printf, 2, 3)))
+char *si_str(const char *section, const char *key, ...) SI_KEY;
+int si_int(const char *section, const char *key, ...) SI_KEY;
 /* "1" or "true" (any case) */
-int si_bool(const char *section, const char *key);
+int si_bool(const char *section, const char *key, ...) SI_KEY;
 /* Prints "<host>: <name> <args>" and keeps it. */
 void si_record(const char *host, const char *name, const char *fmt, ...);
 /* BStr parameters as Mono marshals them: UTF-16 with a 4-byte byte length before it. */

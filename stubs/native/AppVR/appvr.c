@@ -8,7 +8,7 @@ int getInstalledBinaryVersionsForProductOrgSerialized(const uint16_t *orgName, c
     const uint16_t *binaryName, int format, const uint16_t *responseParams, uint16_t **versions, int *retCode)
 {
     char *binary = si_from_bstr(binaryName);
-    char *list = si_str("AppVR", binary);
+    char *list = si_str("AppVR", "%s", binary);
     int count = 0;
     for (char *p = list; *p; p++)
         if (p == list || p[-1] == ',') count++;

@@ -32,7 +32,7 @@ char *GetCompanyInfo(void)
 /* A realm id among the comma-separated ids of [FeaturesBridge] <key>. */
 static int realm_listed(const char *key, uint16_t **realmId)
 {
-    char *realm = si_from_bstr(realmId ? *realmId : NULL), *list = si_str(FB, key);
+    char *realm = si_from_bstr(realmId ? *realmId : NULL), *list = si_str(FB, "%s", key);
     int found = 0;
     for (char *id = strtok(list, ", "); id && *realm && !found; id = strtok(NULL, ", "))
         found = strcmp(id, realm) == 0;
@@ -55,24 +55,18 @@ int IsUserPartOfRealm(uint16_t **realmId)
 /* [FeaturesBridge] GetWC3AppsRegisteredStatusAsJson.<app ids as given> */
 char *GetWC3AppsRegisteredStatusAsJson(const char *appIds)
 {
-    char key[1024];
-    snprintf(key, sizeof key, "GetWC3AppsRegisteredStatusAsJson.%s", appIds ? appIds : "");
-    return si_str(FB, key);
+    return si_str(FB, "GetWC3AppsRegisteredStatusAsJson.%s", appIds ? appIds : "");
 }
 
 /* [FeaturesBridge] IsValidTransfer.<app id>.<source machine id>=1 and GetAppName.<app id>.<source machine id>=<name> */
 int IsValidTransfer(const char *appId, const char *machineId)
 {
-    char key[1024];
-    snprintf(key, sizeof key, "IsValidTransfer.%s.%s", appId ? appId : "", machineId ? machineId : "");
-    return si_bool(FB, key);
+    return si_bool(FB, "IsValidTransfer.%s.%s", appId ? appId : "", machineId ? machineId : "");
 }
 
 char *GetAppName(const char *appId, const char *machineId)
 {
-    char key[1024];
-    snprintf(key, sizeof key, "GetAppName.%s.%s", appId ? appId : "", machineId ? machineId : "");
-    return si_str(FB, key);
+    return si_str(FB, "GetAppName.%s.%s", appId ? appId : "", machineId ? machineId : "");
 }
 
 /* The transfer-app lock, held in memory per app id: acquiring a held lock or releasing a free one fails. */
@@ -113,7 +107,5 @@ int UpdateToCurrentHost(const char *appId, const char *machineId)
 /* [FeaturesBridge] GetInventorySiteList.<include bins> */
 char *GetInventorySiteList(int includeBins)
 {
-    char key[64];
-    snprintf(key, sizeof key, "GetInventorySiteList.%d", includeBins);
-    return si_str(FB, key);
+    return si_str(FB, "GetInventorySiteList.%d", includeBins);
 }

@@ -10,17 +10,13 @@ FB_STR(GetQBVersionYear)
 /* [FeaturesBridge] GetSurveyVisibility.<survey id> */
 int GetSurveyVisibility(const char *surveyId)
 {
-    char key[512];
-    snprintf(key, sizeof key, "GetSurveyVisibility.%s", surveyId ? surveyId : "");
-    return si_int(FB, key);
+    return si_int(FB, "GetSurveyVisibility.%s", surveyId ? surveyId : "");
 }
 
 /* [FeaturesBridge] GetSurveyDataFromId.<survey id> */
 char *GetSurveyDataFromId(const char *surveyId)
 {
-    char key[512];
-    snprintf(key, sizeof key, "GetSurveyDataFromId.%s", surveyId ? surveyId : "");
-    return si_str(FB, key);
+    return si_str(FB, "GetSurveyDataFromId.%s", surveyId ? surveyId : "");
 }
 
 int PushSurveyData(const char *surveyId, const char *surveyData)
@@ -32,9 +28,7 @@ int PushSurveyData(const char *surveyId, const char *surveyData)
 /* [FeaturesBridge] GetDiscoveryWalkthroughName.<rule> */
 char *GetDiscoveryWalkthroughName(const char *walkthroughRule)
 {
-    char key[512];
-    snprintf(key, sizeof key, "GetDiscoveryWalkthroughName.%s", walkthroughRule ? walkthroughRule : "");
-    return si_str(FB, key);
+    return si_str(FB, "GetDiscoveryWalkthroughName.%s", walkthroughRule ? walkthroughRule : "");
 }
 
 void MarkGuidedWalkthroughSeen(const char *walkthroughName)

@@ -8,17 +8,14 @@
 
 int BrowserEventForwarder(int eventType, char **eventData, const char *caller)
 {
-    char key[64];
     char *data;
     si_record(FB, "BrowserEventForwarder", "%d %s %s", eventType, caller ? caller : "", *eventData ? *eventData : "");
-    snprintf(key, sizeof key, "BrowserEventForwarder.%d.Data", eventType);
-    data = si_str(FB, key);
+    data = si_str(FB, "BrowserEventForwarder.%d.Data", eventType);
     if (*data)
         *eventData = data;
     else
         free(data);
-    snprintf(key, sizeof key, "BrowserEventForwarder.%d", eventType);
-    return si_int(FB, key);
+    return si_int(FB, "BrowserEventForwarder.%d", eventType);
 }
 
 int ProcessCustomBrowserCommand(const char *qbCmd, int bModalWindow)

@@ -24,9 +24,7 @@ int DeleteString(char *ptrString)
 /* [FeaturesBridge] GetInternalRecNumFromListIDForCOA.<listId>=<record number> */
 int GetInternalRecNumFromListIDForCOA(const char *sdkListId)
 {
-    char key[512];
-    snprintf(key, sizeof key, "GetInternalRecNumFromListIDForCOA.%s", sdkListId ? sdkListId : "");
-    return si_int(FB, key);
+    return si_int(FB, "GetInternalRecNumFromListIDForCOA.%s", sdkListId ? sdkListId : "");
 }
 
 /* [FeaturesBridge] GetInstalledQBVersionsAsJson (all versions) and GetInstalledQBVersionsAsJson.Major. */

@@ -34,42 +34,18 @@ FB_STR(ExportHomeCurrencyDetails)
 FB_WRITE_STR(SetBatchMigrationV2ExpId)
 
 /* [FeaturesBridge] <name>.<argument> */
-static char *keyed(const char *name, const char *arg)
-{
-    char key[1024];
-    snprintf(key, sizeof key, "%s.%s", name, arg ? arg : "");
-    return si_str(FB, key);
-}
-
-static char *keyed_int(const char *name, int arg)
-{
-    char n[32];
-    snprintf(n, sizeof n, "%d", arg);
-    return keyed(name, n);
-}
-
-static int keyed_bool(const char *name, int arg)
-{
-    char *v = keyed_int(name, arg);
-    int b = strcmp(v, "1") == 0 || strcmp(v, "true") == 0;
-    free(v);
-    return b;
-}
-
-char *GetQBValue(const char *varReqd, const char *url) { return keyed("GetQBValue", varReqd); }
-char *GetFactsValue(const char *varReqd) { return keyed("GetFactsValue", varReqd); }
-char *GetPreMigrationReadinessJson(const char *version, const char *skipTaskIds) { return keyed("GetPreMigrationReadinessJson", version); }
-char *GetPreMigrationTaskDataJson(int taskId, const char *cutOffDate) { return keyed_int("GetPreMigrationTaskDataJson", taskId); }
-char *GetPreMigrationCompletedTaskDataJson(int taskId) { return keyed_int("GetPreMigrationCompletedTaskDataJson", taskId); }
-char *GetAdditionalInfo(int taskId) { return keyed_int("GetAdditionalInfo", taskId); }
-int IsPreMigrationTaskMarkedDone(int taskId) { return keyed_bool("IsPreMigrationTaskMarkedDone", taskId); }
+char *GetQBValue(const char *varReqd, const char *url) { return si_str(FB, "GetQBValue.%s", varReqd ? varReqd : ""); }
+char *GetFactsValue(const char *varReqd) { return si_str(FB, "GetFactsValue.%s", varReqd ? varReqd : ""); }
+char *GetPreMigrationReadinessJson(const char *version, const char *skipTaskIds) { return si_str(FB, "GetPreMigrationReadinessJson.%s", version ? version : ""); }
+char *GetPreMigrationTaskDataJson(int taskId, const char *cutOffDate) { return si_str(FB, "GetPreMigrationTaskDataJson.%d", taskId); }
+char *GetPreMigrationCompletedTaskDataJson(int taskId) { return si_str(FB, "GetPreMigrationCompletedTaskDataJson.%d", taskId); }
+char *GetAdditionalInfo(int taskId) { return si_str(FB, "GetAdditionalInfo.%d", taskId); }
+int IsPreMigrationTaskMarkedDone(int taskId) { return si_bool(FB, "IsPreMigrationTaskMarkedDone.%d", taskId); }
 
 /* [FeaturesBridge] GetPayRollData.<year>, or GetPayRollData.<year>.Encrypted */
 char *GetPayRollData(const char *year, int isEncrypted)
 {
-    char n[256];
-    snprintf(n, sizeof n, "%s%s", year ? year : "", isEncrypted ? ".Encrypted" : "");
-    return keyed("GetPayRollData", n);
+    return si_str(FB, "GetPayRollData.%s%s", year ? year : "", isEncrypted ? ".Encrypted" : "");
 }
 
 /* Stand-in encryption: the hex of the data (the key is QuickBooks'). */
@@ -113,7 +89,7 @@ int GoToActionTab(int taskId)
 char *PerformFixAction(int taskId, const char *fixData)
 {
     si_record(FB, "PerformFixAction", "%d %s", taskId, fixData ? fixData : "");
-    return keyed_int("PerformFixAction", taskId);
+    return si_str(FB, "PerformFixAction.%d", taskId);
 }
 
 int PerformFullPreMigrationFix(int type)
@@ -154,7 +130,7 @@ void BMGetTemplateImageFolderPath(char **path) { *path = si_str(FB, "BMGetTempla
 
 static int json_out(const char *name, char **json)
 {
-    *json = si_str(FB, name);
+    *json = si_str(FB, "%s", name);
     return **json != 0;
 }
 
@@ -246,16 +222,14 @@ char *BMExportMetadata(const char *metadata) { return export_file("Metadata.json
 /* [FeaturesBridge] BMExportPayRollData.<year>, or BMExportPayRollData.<year>.Encrypted */
 char *BMExportPayRollData(const char *year, int isEncrypted)
 {
-    char n[256];
-    snprintf(n, sizeof n, "%s%s", year ? year : "", isEncrypted ? ".Encrypted" : "");
-    return export_file("Payroll_data.xml", keyed("BMExportPayRollData", n));
+    return export_file("Payroll_data.xml", si_str(FB, "BMExportPayRollData.%s%s", year ? year : "", isEncrypted ? ".Encrypted" : ""));
 }
 
 /* The company's templates: the key lists files as <transaction type>/<name>.DES, comma separated; each is written
  * (its content is its own name) into the templates folder. No list: no export (false). */
 static int export_templates(const char *name, char **folderOut)
 {
-    char *list = si_str(FB, name);
+    char *list = si_str(FB, "%s", name);
     if (!*list) {
         free(list);
         *folderOut = NULL;

@@ -25,9 +25,7 @@ FB_INT(GetFiscalBegin)
 /* [FeaturesBridge] GetUserDataForMileage.<data service type> */
 char *GetUserDataForMileage(int type)
 {
-    char key[64];
-    snprintf(key, sizeof key, "GetUserDataForMileage.%d", type);
-    return si_str(FB, key);
+    return si_str(FB, "GetUserDataForMileage.%d", type);
 }
 
 char *AddOrUpdateMileageRate(const char *param, int isUpdate)

@@ -9,35 +9,12 @@
 #include <strings.h>
 #include <stdint.h>
 
-static char *keyed(const char *name, const char *arg)
-{
-    char key[512];
-    snprintf(key, sizeof key, "%s.%s", name, arg ? arg : "");
-    return si_str(FB, key);
-}
-
 /* the answer of name.arg (or of name when arg is NULL); *status 1 when there is one */
 static char *listed(const char *name, const char *arg, int *status)
 {
-    char *v = arg ? keyed(name, arg) : si_str(FB, name);
+    char *v = arg ? si_str(FB, "%s.%s", name, arg) : si_str(FB, "%s", name);
     if (status) *status = *v ? 1 : 0;
     return v;
-}
-
-static int keyed_int(const char *name, const char *arg)
-{
-    char *v = keyed(name, arg);
-    int n = atoi(v);
-    free(v);
-    return n;
-}
-
-static int keyed_bool(const char *name, const char *arg)
-{
-    char *v = keyed(name, arg);
-    int b = strcmp(v, "1") == 0 || strcasecmp(v, "true") == 0;
-    free(v);
-    return b;
 }
 
 #define S(p) ((p) ? (p) : "")
@@ -83,14 +60,12 @@ char *GetTxnListForPeriodInJSON(int *retStatus, int period)
 }
 
 char *GetRelationLiabilityAccount(const char *partnerRealm, int *retStatus) { return listed("GetRelationLiabilityAccount", S(partnerRealm), retStatus); }
-int DoesRelationExist(const char *partnerRealm) { return keyed_bool("DoesRelationExist", S(partnerRealm)); }
-int DoesTransactionExist(const char *partnerRealm, const char *requestId) { return keyed_bool("DoesTransactionExist", S(requestId)); }
+int DoesRelationExist(const char *partnerRealm) { return si_bool(FB, "DoesRelationExist.%s", S(partnerRealm)); }
+int DoesTransactionExist(const char *partnerRealm, const char *requestId) { return si_bool(FB, "DoesTransactionExist.%s", S(requestId)); }
 
 int DoesTransactionIdExists(int txnId)
 {
-    char t[16];
-    snprintf(t, sizeof t, "%d", txnId);
-    return keyed_int("DoesTransactionIdExists", t);
+    return si_int(FB, "DoesTransactionIdExists.%d", txnId);
 }
 
 /* [FeaturesBridge] GetRelationTypeAndState.<partner realm>=<type>,<state> */

@@ -45,9 +45,8 @@ static char *ticket_key(const char *authId, const char *ticket)
 /* Stepped up: marked by setMFAComplete, or [FeaturesBridge] isTicketSteppedUpForUser.<ticket>=1; not when revoked. */
 static int stepped_up(const char *authId, const char *ticket)
 {
-    char *key = ticket_key(authId, ticket), setting[1024];
-    snprintf(setting, sizeof setting, "isTicketSteppedUpForUser.%s", ticket);
-    int up = !has_ticket(&revoked, key) && (has_ticket(&elevated, key) || si_bool(FB, setting));
+    char *key = ticket_key(authId, ticket);
+    int up = !has_ticket(&revoked, key) && (has_ticket(&elevated, key) || si_bool(FB, "isTicketSteppedUpForUser.%s", ticket));
     free(key);
     return up;
 }
@@ -131,11 +130,11 @@ int getPhoneStatus(int *bHasUnverifiedPhones)
  * getRealmUserCountInRoles.usersScanned: all its users. */
 int getRealmUserCountInRoles(const uint16_t *roles, int *usersScanned, int performCheckForMMAOrCA)
 {
-    char *r = si_from_bstr(roles), key[1024];
-    snprintf(key, sizeof key, "getRealmUserCountInRoles.%s", r);
+    char *r = si_from_bstr(roles);
+    int count = si_int(FB, "getRealmUserCountInRoles.%s", r);
     free(r);
     *usersScanned = si_int(FB, "getRealmUserCountInRoles.usersScanned");
-    return si_int(FB, key);
+    return count;
 }
 
 /* Role answers of the signed-in user in the company's realm (plain settings). */

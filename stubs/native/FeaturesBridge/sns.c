@@ -19,17 +19,13 @@ FB_WRITE_STR(SNSOpenTxn)
 /* [FeaturesBridge] SNSGetUserData.<name type> */
 char *SNSGetUserData(int nameType)
 {
-    char key[64];
-    snprintf(key, sizeof key, "SNSGetUserData.%d", nameType);
-    return si_str(FB, key);
+    return si_str(FB, "SNSGetUserData.%d", nameType);
 }
 
 /* [FeaturesBridge] SNSGetAccountsData.<account type> */
 char *SNSGetAccountsData(int accountType)
 {
-    char key[64];
-    snprintf(key, sizeof key, "SNSGetAccountsData.%d", accountType);
-    return si_str(FB, key);
+    return si_str(FB, "SNSGetAccountsData.%d", accountType);
 }
 
 int SetSNSFeatureFlagToDB(int isActive, int snsFeature)
@@ -41,9 +37,7 @@ int SetSNSFeatureFlagToDB(int isActive, int snsFeature)
 /* [FeaturesBridge] IsSNSFeatureUsed.<feature> */
 int IsSNSFeatureUsed(int snsFeature)
 {
-    char key[64];
-    snprintf(key, sizeof key, "IsSNSFeatureUsed.%d", snsFeature);
-    return si_bool(FB, key);
+    return si_bool(FB, "IsSNSFeatureUsed.%d", snsFeature);
 }
 
 /* The personas of the realm (a BStr); true when there are any. */

@@ -29,9 +29,7 @@ int RejectTxn(int txnId, int tView, const char *comments)
 /* [FeaturesBridge] GetApprovalData.<txnId> */
 char *GetApprovalData(int64_t txnId)
 {
-    char key[64];
-    snprintf(key, sizeof key, "GetApprovalData.%lld", (long long)txnId);
-    return si_str(FB, key);
+    return si_str(FB, "GetApprovalData.%lld", (long long)txnId);
 }
 
 int syncAutoRejectedData(int txnId, int tView)
