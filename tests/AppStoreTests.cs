@@ -140,19 +140,27 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("SampleMDIPlugin")]
-        [InlineData("SampleModalPlugin")]
-        public void SampleCallbacksTellAppCoreTheBrowserIdAndAcceptDownloads(string pluginId)
+        [InlineData("SampleMDIPlugin", true)]
+        [InlineData("SampleModalPlugin", true)]
+        [InlineData("SamplePlugin", false)]
+        public void SampleCallbacksTellAppCoreTheBrowserIdAndAnswerDownloads(string pluginId, bool acceptsDownloads)
         {
             StandInSettings.Write("");
             PluginWindow window = PluginWindow.Open(pluginId);
             Assert.Contains("AppCore: OnBrowserContextCreated " + window.BrowserId, StandIn.Records);
-            AssertDownloadAcceptedNotSilent(window);
+            if (acceptsDownloads)
+            {
+                AssertDownloadAcceptedNotSilent(window);
+            }
+            else
+            {
+                Assert.False(window.Download("https://files.test/receipts.csv", out IBrowserDownload download));
+            }
         }
 
         private static void AssertDownloadAcceptedNotSilent(PluginWindow window)
         {
-            Assert.True(window.Callback.canDownload(new DownloadItem(), out IBrowserDownload download));
+            Assert.True(window.Download("https://files.test/receipts.csv", out IBrowserDownload download));
             Assert.False(download.SilentDownloadEnable);
             Assert.Equal("", download.DownloadFilePath);
         }

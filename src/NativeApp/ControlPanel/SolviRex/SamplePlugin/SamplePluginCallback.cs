@@ -1,3 +1,4 @@
+using System.Dynamic;
 using BrowserCore.Interfaces;
 
 namespace SolviRex.SamplePlugin
@@ -15,7 +16,12 @@ namespace SolviRex.SamplePlugin
             //do nothing
         }
 
-        void IBrowserCallback.onPageLoadError(string error)
+        bool IBrowserCallback.onBeforeNavigate(string url, ref string redirected)
+        {
+            return false; // emty
+        }
+
+        void IBrowserCallback.onPageLoadError(string error, string url)
         {
             //do nothing
         }
@@ -29,6 +35,31 @@ namespace SolviRex.SamplePlugin
         {
             browserDownload = null;
             return false;
+        }
+
+        public void onBrowserTitleChanged(ref string browserTitle)
+        {
+        }
+
+        public void onClose()
+        {
+        }
+
+        public void onPagePopUp(string url, bool isModalWindow)
+        {
+        }
+
+        public void ProcessCustomQBCommand(string url, string qbCmd, bool bModalWindow)
+        {
+        }
+
+        public void SetConfiguration(ExpandoObject _eo)
+        {
+        }
+
+        public ExpandoObject GetConfiguration()
+        {
+            return null;
         }
     }
 }
