@@ -42,7 +42,7 @@ namespace Tests
                 PluginWindow window = PluginWindow.Open(id);
                 Assert.Equal(window.BrowserId, SASBrowserIdRepo.Instance.getBrowserId());
 
-                Assert.True(window.Callback.canDownload(new DownloadItem(), out IBrowserDownload download));
+                Assert.True(window.Download("https://files.test/receipts.csv", out IBrowserDownload download));
                 Assert.True(download.SilentDownloadEnable);
                 Assert.Equal(Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar), Path.GetDirectoryName(download.DownloadFilePath));
                 Assert.Matches(@"^receipts_\d{17}\.csv$", Path.GetFileName(download.DownloadFilePath));
@@ -125,17 +125,19 @@ namespace Tests
         }
 
         [Fact]
-        public void AddDocsUrlFromContextRealmGuidAndE2EBuild()
+        public void AddDocsUrlFromContextRealmGuidAndE2EBuildAndItsDownloadSwitch()
         {
             const string context = "{\"addTo\":\"bill\"}";
-            StandInSettings.Write(Company + "[DCE:ADD_DOCS]\nADD_DOCS_PLUGIN_URL=https://adddocs.test/ui\nHAP_ID=article000777\n");
+            StandInSettings.Write(Company + "[DCE:ADD_DOCS]\nADD_DOCS_PLUGIN_URL=https://adddocs.test/ui\nHAP_ID=article000777\nDOWNLOAD_HANDLER_ENABLED=0\n");
             PluginWindow window = PluginWindow.Open("AddDocsPlugin", context);
             Assert.Equal("https://adddocs.test/ui?addTo=bill&" + Suffix, window.Settings["Url"]);
             Assert.Equal("article000777", window.Settings["HapId"]);
+            Assert.Equal("False", window.Settings["EnableFileDownload"]);
 
             StandInSettings.Write(Company + "[INI:ADPlugin]\nE2EEnabled=1\n");
-            Assert.Equal("https://receipt-capture-e2e.example/app/receipt-capture-ui/adddocs?addTo=&" + Suffix,
-                PluginWindow.Open("AddDocsPlugin").Settings["Url"]);
+            window = PluginWindow.Open("AddDocsPlugin");
+            Assert.Equal("https://receipt-capture-e2e.example/app/receipt-capture-ui/adddocs?addTo=&" + Suffix, window.Settings["Url"]);
+            Assert.Equal("True", window.Settings["EnableFileDownload"]);
 
             StandInSettings.Write(Company + "[INI:ADPlugin]\nE2EEnabled=1\n[INI:ADPluginBuild]\nBuildDetail=pr-512\n");
             Assert.Equal("https://receipt-capture-e2e.example/app/receipt-capture-ui/adddocs?plugin.receipt-capture-ui=pr-512&addTo=bill&" + Suffix,

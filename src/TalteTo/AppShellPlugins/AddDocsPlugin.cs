@@ -120,6 +120,15 @@ namespace QuickBooks.AppShell.Plugins.SASPlugin
             return defaultValue;
         }
 
+        #region New Properties EnableFileDownload
+        public string EnableFileDownload
+        {
+            get
+            {
+                return IsDownloadHandlerEnabled();
+            }
+        }
+
         private string IsDownloadHandlerEnabled()
         {
             string IsDlHandlerEnabled = "True"; // by default, Download Handler is Enabled
@@ -141,6 +150,7 @@ namespace QuickBooks.AppShell.Plugins.SASPlugin
 
             return IsDlHandlerEnabled;
         }
+        #endregion
 
         #region New Properties HapId
 
