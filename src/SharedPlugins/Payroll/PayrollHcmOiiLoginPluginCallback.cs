@@ -39,7 +39,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
 
         public void onPageLoaded()
         {
-            if (string.IsNullOrEmpty(approvalCompleteURL))
+            if (approvalCompleteURL == null)
             {
                 approvalCompleteURL = "onboard/approval/complete";
             }

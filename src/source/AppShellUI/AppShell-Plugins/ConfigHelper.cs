@@ -37,11 +37,15 @@ namespace QuickBooks.AppShell.Plugins.Common
             return string.Empty;
         }
 
-        /// <summary>The INI value when it is set, else the DCE value.</summary>
+        /// <summary>The INI value when it is set, else the DCE value; null when neither holds one.</summary>
         public static string GetConfigValue(string section, string key)
         {
             GetValueFromINI(section, key, out string value);
-            return string.IsNullOrEmpty(value) ? GetValueFromDCE(section, key) : value;
+            if (string.IsNullOrEmpty(value))
+            {
+                value = GetValueFromDCE(section, key);
+            }
+            return string.IsNullOrEmpty(value) ? null : value;
         }
 
         public static void LogMessage(string message)
