@@ -8,6 +8,7 @@ namespace QuickBooks.AppShell.Plugins.SASPlugin
     using System.IO;
     using System.Text;
     using System.Windows.Controls;
+    using ROAHelper.Utils;
 
     // This class is registered as a JS-Native object.
     [AppShellJSObject("SNSNative", PluginId = "SASPlugin")]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
+using MultiEntity.Managed;
 
 namespace QuickBooks.AppShell.Plugins.Camps
 {

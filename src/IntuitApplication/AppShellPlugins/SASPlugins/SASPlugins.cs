@@ -4,6 +4,7 @@ using System.Dynamic;
 using QuickBooks.AppShell.Plugins.Common;
 using ManagedConfigEngine;
 using System.Security.Principal;
+using IPPLogin;
 
 namespace QuickBooks.AppShell.Plugins.SASPlugin
 {

@@ -6,6 +6,7 @@ using System.Web;
 using QuickBooks.AppShell.Plugins.Common;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
+using ROAHelper.Model;
 using ROAHelper.Utils;
 
 using QuickBooks.AppShell.Plugins.CEFBrowserPlugin;

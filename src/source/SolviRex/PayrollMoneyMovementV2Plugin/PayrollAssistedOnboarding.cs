@@ -9,6 +9,7 @@ using QBBizObjects.BizInterOps.Payments;
 using QBBizObjects.Utils;
 using QBBizObjects.Utils.Payments;
 using QBNativeBridge.DataAccess;
+using ROAHelper.Model;
 using ROAHelper.Utils;
 using System.Security.Cryptography;
 using System.Web;

@@ -1,5 +1,6 @@
 using System;
 using System.Dynamic;
+using CefSharp;
 using Newtonsoft.Json;
 using QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin;
 using BrowserCore.Interfaces;

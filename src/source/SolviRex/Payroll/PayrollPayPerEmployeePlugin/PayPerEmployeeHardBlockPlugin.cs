@@ -4,6 +4,7 @@ using System.Data;
 
 using QBBizObjects.Utils;
 using ROAHelper.Utils;
+using ROAHelper.Model;
 
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;

@@ -1,6 +1,7 @@
 
 using QBBizObjects.Utils;
 using ROAHelper.Utils;
+using ROAHelper.Model;
 
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.Utils;

@@ -2,6 +2,7 @@ using System;
 
 using ManagedConfigEngine;
 using ManagedCommon.Utils.Tracing;
+using ROAHelper.Model;
 using QuickBooks.Browser;
 using QBNativeBridge.DataAccess;
 using ROAHelper.Utils;
