@@ -55,7 +55,7 @@ namespace Tests
             window.Callback.ProcessCustomQBCommand("https://pay.test/", "qbw:openform?type=invoice", true);
             Assert.Contains("FeaturesBridge: ProcessCustomBrowserCommand qbw:openform?type=invoice modal", StandIn.Records);
 
-            Assert.True(window.Callback.canDownload(new DownloadItem(), out IBrowserDownload download));
+            Assert.True(window.Download("https://files.test/receipts.csv", out IBrowserDownload download));
             Assert.Equal("", download.DownloadFilePath);
             Assert.False(download.SilentDownloadEnable);
         }

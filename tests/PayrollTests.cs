@@ -39,7 +39,7 @@ namespace Tests
             Assert.Equal("5550001", window.Call("QBAuthID", "getAuthID"));
 
             StandInSettings.Write("[ACE]\nPayroll.Assisted=1\n");
-            window = PluginWindow.Open("PayrollMoneyMovementV2Plugin", "");
+            window = PluginWindow.Open("PayrollMoneyMovementV2Plugin");
             Assert.Equal("PayrollMoneyMovementV2PluginAssisted", window.Settings["PluginId"]);
             Assert.Equal("PayrollACTAssisted", window.Settings["RFAPointOfNeed"]);
             Assert.Equal("", window.Call("QBAuthID", "getAuthID"));

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using BrowserCore.Interfaces;
 using StandIns;
 using Xunit;
 
@@ -18,12 +17,5 @@ namespace Tests
             Environment.SetEnvironmentVariable("QBDT_STANDIN", path);
             StandIn.ClearRecords();
         }
-    }
-
-    /// <summary>A file that a page asks to download.</summary>
-    class DownloadItem : IBrowserDownloadItem
-    {
-        public string OriginalUrl => "https://files.test/receipts.csv";
-        public string SuggestedFileName => "receipts.csv";
     }
 }

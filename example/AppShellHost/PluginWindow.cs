@@ -36,9 +36,9 @@ namespace AppShellHost
             {
                 window.Window = Activator.CreateInstance(windowType, true);
                 PropertyInfo contextProperty = windowType.GetProperty("Context");
-                if (context != null && contextProperty != null && contextProperty.CanWrite)
+                if (contextProperty != null && contextProperty.CanWrite)
                 {
-                    contextProperty.SetValue(window.Window, context);
+                    contextProperty.SetValue(window.Window, context ?? string.Empty);
                 }
                 window.ReadSettings(windowType.GetCustomAttributes<AppShellPluginAttribute>().First(a => a.PluginId == pluginId));
             }
@@ -142,6 +142,13 @@ namespace AppShellHost
                 return Convert.ToString(result, CultureInfo.InvariantCulture) ?? "null";
             }
             return JsonConvert.SerializeObject(result);
+        }
+
+        /// <summary>Offers the window's callback a file that the page downloads; false when it refuses or has no callback.</summary>
+        public bool Download(string url, out IBrowserDownload download)
+        {
+            download = null;
+            return Callback != null && Callback.canDownload(new DownloadItem(url), out download);
         }
 
         public void Close()

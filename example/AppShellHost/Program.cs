@@ -5,25 +5,20 @@ namespace AppShellHost
     using System.Linq;
 
     /// <summary>Does the AppShell's part for one plug-in:
-    /// AppShellHost PluginId [--context text] [JSObject.method [args...]]...</summary>
+    /// AppShellHost PluginId [--context text] [--download url] [JSObject.method [args...]]...</summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: AppShellHost <PluginId> [--context <text>] [<JSObjectName>.<method> [args...]]...");
+                Console.Error.WriteLine("usage: AppShellHost <PluginId> [--context <text>] [--download <url>] [<JSObjectName>.<method> [args...]]...");
                 return 2;
             }
 
             List<string> rest = args.Skip(1).ToList();
-            string context = null;
-            int contextAt = rest.IndexOf("--context");
-            if (contextAt >= 0 && contextAt + 1 < rest.Count)
-            {
-                context = rest[contextAt + 1];
-                rest.RemoveRange(contextAt, 2);
-            }
+            string context = TakeOption(rest, "--context");
+            string download = TakeOption(rest, "--download");
 
             PluginWindow window = PluginWindow.Open(args[0], context);
             if (window.Window != null)
@@ -65,9 +60,28 @@ namespace AppShellHost
                 i = end;
             }
 
+            if (download != null)
+            {
+                bool accepted = window.Download(download, out BrowserCore.Interfaces.IBrowserDownload answer);
+                Console.WriteLine("Download " + download + ": " + (accepted ? "accepted" : "refused") +
+                    (answer == null ? string.Empty : ", path = " + answer.DownloadFilePath + ", silent = " + answer.SilentDownloadEnable));
+            }
+
             window.Close();
             Console.WriteLine("Closed " + window.PluginId);
             return status;
+        }
+
+        private static string TakeOption(List<string> rest, string name)
+        {
+            int at = rest.IndexOf(name);
+            if (at < 0 || at + 1 >= rest.Count)
+            {
+                return null;
+            }
+            string value = rest[at + 1];
+            rest.RemoveRange(at, 2);
+            return value;
         }
 
         private static bool IsCall(PluginWindow window, string token)
