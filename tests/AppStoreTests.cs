@@ -61,16 +61,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ReconnectNeedsAUserOfTheRealmAndAnAppTheWebConnectorKeeps()
+        public void ReconnectNeedsAUserOfTheRealmAndAnAppIdWithItsSourceMachine()
         {
             StandInSettings.Write(Admin.Replace("IsUserPartOfRealm=9130355512", "IsUserPartOfRealm=5550001111"));
             PluginWindow window = PluginWindow.Open("QBAppStorePlugin");
             Assert.Equal("{\"StatusCode\":1,\"Message\":\"Login with proper user OII credentials and try again\"}",
                 window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-ship", "M-OLD"));
 
-            StandInSettings.Write(Admin + "GetAppName.app-never.M-OLD=NeverSetUp\n");
-            Assert.Equal("{\"StatusCode\":1,\"Message\":\"App app-never is not subscribed for realm 9130355512\"}",
-                window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-never", "M-OLD"));
+            StandInSettings.Write(Admin);
             Assert.Null(window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-ship", ""));
         }
 

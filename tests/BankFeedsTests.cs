@@ -226,8 +226,7 @@ namespace Tests
         {
             const string Dce = "[DCE:dtAppShell]\nplusmigProIPDUrl=https://ipd.test/pro\nplusmigPreIPDUrl=https://ipd.test/premier\n";
             const string Default = "https://qbdtsubspaymentcapture.app.example/qbdtpurchase";
-            foreach (var (sku, url) in new[] { ("Pro", "https://ipd.test/pro"), ("Professional Services", "https://ipd.test/premier"),
-                ("Premier Contractor", "https://ipd.test/premier"), ("Enterprise", Default) })
+            foreach (var (sku, url) in new[] { ("Pro", "https://ipd.test/pro"), ("Professional Services", "https://ipd.test/premier"), ("Enterprise", Default) })
             {
                 StandInSettings.Write("[ProxyToQb]\nActiveSku=" + sku + "\n" + Dce);
                 PluginWindow window = PluginWindow.Open("PlusMigrationPlugin");

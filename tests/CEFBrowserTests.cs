@@ -4,7 +4,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using AppShellHost;
 using BrowserCore.Interfaces;
-using QBBizObjects.BizInterOps;
 using QuickBooks.AppShell.Plugins.Common;
 using StandIns;
 using Xunit;
@@ -129,15 +128,6 @@ namespace Tests
             Assert.Equal("", window.Call("TDTBizObject", "GetCardBasedToken", "h", "b"));
 
             Assert.Equal("", window.Call("ActiveXTDTBizObject", "GetPaymentIdentityStatus"));
-            TDTBizLogic.GrantPaymentIdentityStatusForTest("VERIFIED");
-            try
-            {
-                Assert.Equal("VERIFIED", window.Call("TDTBizObject", "GetPaymentIdentityStatus"));
-            }
-            finally
-            {
-                TDTBizLogic.GrantPaymentIdentityStatusForTest(null);
-            }
 
             Assert.Equal("Rock Castle", window.Call("ActiveXNAuthBizObject", "get_CompanyName"));
             Assert.Equal("Rock Castle", window.Call("NAuthBizObject", "companyName"));

@@ -264,7 +264,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DispatcherSwitchOffRunsInlineUnlessTheAccessPointsOwnSwitchIsOn()
+        public void WithTheDispatcherSwitchOffTheAccessPointsOwnDceSwitchDecidesWhetherTheDispatcherIsUsed()
         {
             StandInSettings.Write("[DCE:DTM]\nDispatcherEnabled=0\nDispatcherEnabledIES=1\n");
             DTMInstance.AccessPoint = "IESUpgrade_Menu";

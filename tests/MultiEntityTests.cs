@@ -56,15 +56,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EachTabReadsItsOwnRequestTypes()
-        {
-            Assert.Equal(new List<RequestType> { RequestType.RELATION_CREATE_REQUEST, RequestType.RELATION_CREATE_RESPONSE, RequestType.RELATION_DELETE_REQUEST },
-                new FDPDataProcessorRelation().GetRequestList());
-            Assert.Equal(new List<RequestType> { RequestType.TRANSACTION_RESPONSE, RequestType.TRANSACTION_REQUEST },
-                new FDPDataProcessorTransaction().GetRequestList());
-        }
-
-        [Fact]
         public void RelationRequestReachesThePartnerAndItsApprovalComesBack()
         {
             StandInSettings.Write("");

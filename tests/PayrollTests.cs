@@ -1,6 +1,5 @@
 using System;
 using AppShellHost;
-using ManagedCommon.Utils;
 using QuickBooks.AppShell.Plugins.Payroll;
 using StandIns;
 using Xunit;
@@ -186,9 +185,6 @@ namespace Tests
             Assert.Equal(5, window.Call("CampsBizLogic", "getQBReleaseVer"));
             Assert.Equal("Rock Castle Construction", window.Call("CampsBizLogic", "getCompanyName"));
             Assert.Equal(false, window.Call("CampsBizLogic", "hasActivePayrollSubscription"));
-            ProxyToQb.GrantPayrollSubscriptionForTest(true);
-            Assert.Equal(true, window.Call("CampsBizLogic", "hasActivePayrollSubscription"));
-            ProxyToQb.GrantPayrollSubscriptionForTest(false);
 
             Assert.Equal(true, window.Call("CampsBizLogic", "launchUrl", "https://camps.test/billing?a=1", "false"));
             Assert.Contains("QuickBooks: TrackLoginSync CAMPS launchUrl workflow UserId=9130355097612345, Hydration=False, Url=https://camps.test/billing?a=1", StandIn.Records);

@@ -65,17 +65,8 @@ namespace Tests
             Assert.Equal(true, window.Call("QBDTWebOIIDashBoard", "isAdminUser"));
             Assert.Equal("Enterprise", window.Call("QBDTWebOIIDashBoard", "getQBSKU"));
 
-            // the merchant service is a paid one: off whatever the settings say, unless the test enables it
+            // the merchant service is a paid one: off whatever the settings say
             Assert.Equal(false, window.Call("QBDTWebOIIDashBoard", "isMASEnable"));
-            FeaturesBridgeGrants.EnableMerchantServiceForTest();
-            try
-            {
-                Assert.Equal(true, window.Call("QBDTWebOIIDashBoard", "isMASEnable"));
-            }
-            finally
-            {
-                FeaturesBridgeGrants.RevokeAllForTest();
-            }
         }
 
         [Fact]

@@ -1,5 +1,5 @@
-// Stand-in support for the host: what only a test may grant in FeaturesBridge.DLL's stand-in (an offering grant, the
-// merchant service). The settings file cannot: without these calls FeaturesBridge refuses. Not a host class.
+// Stand-in support for the host: what only a test may grant in FeaturesBridge.DLL's stand-in (an offering grant). The
+// settings file cannot: without these calls FeaturesBridge refuses. Not a host class.
 namespace StandIns
 {
     using System.Runtime.InteropServices;
@@ -10,12 +10,6 @@ namespace StandIns
         public static void GrantOfferingForTest(string offeringId)
         {
             StandInGrant("offering:" + offeringId);
-        }
-
-        /// <summary>IsMASEnable answers true.</summary>
-        public static void EnableMerchantServiceForTest()
-        {
-            StandInGrant("MAS");
         }
 
         /// <summary>Takes back every grant (and the grants created from them).</summary>

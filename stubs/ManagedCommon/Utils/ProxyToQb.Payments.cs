@@ -35,9 +35,8 @@ namespace ManagedCommon.Utils
         public bool IsAdminUser() => Flag("IsAdminUser");
         public string DBGetUTCTime() => StandIn.Value("ProxyToQb", "DBGetUTCTime");
 
-        /// <summary>The payroll subscription state: none (0) unless a test granted a subscription; the settings file
-        /// cannot change it.</summary>
-        public long getPayrollState() => payrollSubscriptionForTest ? 1 : 0;
+        /// <summary>The payroll subscription state: none (0), whatever the settings file says.</summary>
+        public long getPayrollState() => 0;
 
         public string GetSBSSettingsUrl(string key) => Lookup("GetSBSSettingsUrl", key);
 

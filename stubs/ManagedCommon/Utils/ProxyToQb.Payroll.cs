@@ -5,17 +5,10 @@ namespace ManagedCommon.Utils
 
     public partial class ProxyToQb
     {
-        private static bool payrollSubscriptionForTest;
-
-        /// <summary>Only a test's own call gives the company an active payroll subscription; the settings file cannot.</summary>
-        public static void GrantPayrollSubscriptionForTest(bool active)
-        {
-            payrollSubscriptionForTest = active;
-        }
-
+        /// <summary>A payroll subscription is a paid one: never active, whatever the settings file says.</summary>
         public bool HasActivePayrollSubscription()
         {
-            return payrollSubscriptionForTest;
+            return false;
         }
 
 

@@ -6,11 +6,6 @@ namespace QBBizObjects.BizInterOps
 
     public partial class TDTBizLogic
     {
-        private static string paymentIdentityStatus = string.Empty;
-
-        /// <summary>Payment answers are refused (no status) unless a test grants one.</summary>
-        public static void GrantPaymentIdentityStatusForTest(string status) => paymentIdentityStatus = status ?? string.Empty;
-
         private static string Read(string key) => StandIn.Value("TDTBizLogic", key);
 
         private static string Write(string call, params object[] args)
@@ -21,7 +16,8 @@ namespace QBBizObjects.BizInterOps
 
         public void SubscribeToNotifications2(string bstrFeature) => Write("SubscribeToNotifications2", bstrFeature);
         public void SubscribeToNotifications() => Write("SubscribeToNotifications");
-        public string GetPaymentIdentityStatus() => paymentIdentityStatus;
+        /// <summary>Payment answers are refused: no status.</summary>
+        public string GetPaymentIdentityStatus() => string.Empty;
         /// <summary>[TDTBizLogic] GetQBUserData.&lt;data&gt;</summary>
         public string GetQBUserData(string bstrData) => Read("GetQBUserData." + bstrData);
         public string isRealmMergeLinkingEnabled() => Read("isRealmMergeLinkingEnabled");

@@ -50,7 +50,7 @@ int GetPersonasOfRealm(uint16_t **retPersonas)
     return found;
 }
 
-/* What tests granted ("offering:<id>", "MAS") and the offering grants created from them: kept in memory only. */
+/* What tests granted ("offering:<id>") and the offering grants created from them: kept in memory only. */
 #define MAX_GRANTS 64
 static char *grants[MAX_GRANTS];
 static int grantCount;
@@ -58,10 +58,8 @@ static int grantCount;
 int StandInGranted(const char *name)
 {
     for (int i = 0; i < grantCount; i++)
-    {
         if (strcmp(grants[i], name) == 0)
             return 1;
-    }
     return 0;
 }
 

@@ -1,11 +1,9 @@
 /* Stand-in for FeaturesBridge.DLL (QuickBooks' native bridge): the functions of TaskManagerProxyToQB (transaction
  * approvals) and of the Web OII dashboard's QBProxy. Reads answer from [FeaturesBridge]; approvals are recorded and
- * answered from the key of the same name. The merchant service (IsMASEnable) is off unless a test enables it. */
+ * answered from the key of the same name. The merchant service (IsMASEnable), a paid one, is off. */
 #include "standin.h"
 #include <stdio.h>
 #include <stdint.h>
-
-int StandInGranted(const char *name); /* sns.c */
 
 FB_STR(GetApproversList)
 FB_STR(GetUserList)
@@ -40,5 +38,5 @@ int syncAutoRejectedData(int txnId, int tView)
 
 int IsMASEnable(void)
 {
-    return StandInGranted("MAS");
+    return 0;
 }
