@@ -98,11 +98,14 @@ namespace Tests
             Assert.Contains("QBBrowser: doQBDTODHydrationAsync REFRESH_MDI - -> all ", StandIn.Records);
             Assert.Contains(StandIn.Records, r => r.StartsWith("FeaturesBridge: setMFAComplete complete U1 T-41 csd=1 flow=1 revocable=0"));
 
+            StandInSettings.Write(User + "[FeaturesBridge]\nisTicketSteppedUpForUser.T-41=1\nrevokeTicketForUser=1\n");
             Assert.Equal(true, window.Call("data", "isSteppedUpAlready", "T-41"));
             Assert.Equal(true, window.Call("data", "revokeElevatedTicket", "T-41"));
             Assert.Contains("FeaturesBridge: revokeTicketForUser U1 T-41", StandIn.Records);
+            StandInSettings.Write(User + "[FeaturesBridge]\nrevokeTicketForUser=1\n");
             Assert.Equal(false, window.Call("data", "isSteppedUpAlready", "T-41"));
             Assert.Equal(false, window.Call("data", "revokeElevatedTicket", "T-41"));
+            Assert.DoesNotContain(StandIn.Records, r => r.Contains("revokeTicketForUser"));
         }
 
         [Fact]
