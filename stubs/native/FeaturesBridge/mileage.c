@@ -17,8 +17,6 @@ FB_STR(GetApprovedTripsData)
 FB_STR(OnIsMileageRateEditable)
 FB_STR(GetMileageQBDTData)
 FB_BOOL(IsMileageDataMigrationNeeded)
-FB_BOOL(IsUserVehicleViewPermission)
-FB_BOOL(IsUserVehicleAllPermission)
 FB_BOOL(IsTrackMileageUsed)
 FB_INT(GetFiscalBegin)
 

@@ -1,4 +1,3 @@
-using System;
 using ManagedCommon.Utils;
 using ManagedCommon.Utils.Tracing;
 

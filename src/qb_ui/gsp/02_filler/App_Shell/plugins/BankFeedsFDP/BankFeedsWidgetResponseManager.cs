@@ -12,18 +12,12 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
 
         public void SetWidgetConnectionResponse(int widget, string jsonResponse)
         {
-            lock (connectionResponses)
-            {
-                connectionResponses[widget] = jsonResponse;
-            }
+            connectionResponses[widget] = jsonResponse;
         }
 
         public void SetExtenalBrowserProviderId(int widget, string providerId)
         {
-            lock (externalBrowserProviderIds)
-            {
-                externalBrowserProviderIds[widget] = providerId;
-            }
+            externalBrowserProviderIds[widget] = providerId;
         }
     }
 }
