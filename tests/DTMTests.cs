@@ -281,7 +281,10 @@ namespace Tests
             Assert.True(DTMDispatch.IsDispatcherEnabled());
         }
 
-        private static string Other(string guid) => guid.Replace('5', '6');
+        private static string Other(string guid)
+        {
+            return guid.Replace('5', '6');
+        }
 
         private static int FreePort()
         {

@@ -20,10 +20,15 @@ namespace Tests
         // each test its own realms: the exchange keeps what was sent for the whole run
         private static int realms = 700;
 
-        private static string NewRealm() => "91303" + (++realms);
+        private static string NewRealm()
+        {
+            return "91303" + (++realms);
+        }
 
-        private static List<FileData> Inbox(string realm, params RequestType[] types) =>
-            MultiEntityManager.getInstance(realm).GetFDPDataPaginatedAsync(types, realm, 0, 100, false).Result.Item2;
+        private static List<FileData> Inbox(string realm, params RequestType[] types)
+        {
+            return MultiEntityManager.getInstance(realm).GetFDPDataPaginatedAsync(types, realm, 0, 100, false).Result.Item2;
+        }
 
         [Fact]
         public void WindowUrlFromDceElseTheDefault()

@@ -1,4 +1,4 @@
-// Stand-in for the AppShell host: the browser manager. There is no WPF here, so no window has a browser control.
+// Stand-in for the AppShell host: the browser manager's session cookies.
 namespace QuickBooks.Browser
 {
     using StandIns;
@@ -10,6 +10,5 @@ namespace QuickBooks.Browser
         {
             return StandIn.Value("Cookies", cookieName);
         }
-
     }
 }

@@ -8,7 +8,8 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
         ACCOUNTS_PAYABLE_RECEIVABLE = 1
     }
 
-    // relation state; the same values as MultiEntity.Managed.DataModel.RelationState and FDPRelationshipStates
+    // relation state, as UpdateRelationState takes it; MultiEntity.Managed.DataModel.RelationState and FDPRelationshipStates
+    // name its other values
     internal enum RELATIONSTATE
     {
         PENDING = 0,

@@ -6,8 +6,19 @@ namespace ManagedCommon.Utils
 
     public partial class ProxyToQb
     {
-        public int GetQBMajorVersion() => StandIn.Number("ProxyToQb", "MajorVersion");
-        public string GetBuildNumber() => StandIn.Value("ProxyToQb", "BuildNumber");
-        public string GetPaymentAuthId() => StandIn.Value("ProxyToQb", "PaymentAuthId");
+        public int GetQBMajorVersion()
+        {
+            return StandIn.Number("ProxyToQb", "MajorVersion");
+        }
+
+        public string GetBuildNumber()
+        {
+            return StandIn.Value("ProxyToQb", "BuildNumber");
+        }
+
+        public string GetPaymentAuthId()
+        {
+            return StandIn.Value("ProxyToQb", "PaymentAuthId");
+        }
     }
 }

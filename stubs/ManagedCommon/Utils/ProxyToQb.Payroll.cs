@@ -11,38 +11,70 @@ namespace ManagedCommon.Utils
             return false;
         }
 
+        public string GetIUSRealmId()
+        {
+            return StandIn.Value("ProxyToQb", "IUSRealmId");
+        }
 
-        public string GetIUSRealmId() => StandIn.Value("ProxyToQb", "IUSRealmId");
+        public string GetCompanyName()
+        {
+            return StandIn.Value("ProxyToQb", "CompanyName");
+        }
 
+        public string GetEIN()
+        {
+            return StandIn.Value("ProxyToQb", "EIN");
+        }
 
-        public string GetCompanyName() => StandIn.Value("ProxyToQb", "CompanyName");
+        public string GetLicenseNumber()
+        {
+            return StandIn.Value("ProxyToQb", "LicenseNumber");
+        }
 
-        public string GetEIN() => StandIn.Value("ProxyToQb", "EIN");
+        public string GetMajorVersion()
+        {
+            return StandIn.Value("ProxyToQb", "MajorVersion");
+        }
 
-        public string GetLicenseNumber() => StandIn.Value("ProxyToQb", "LicenseNumber");
+        public string GetMinorVersion()
+        {
+            return StandIn.Value("ProxyToQb", "MinorVersion");
+        }
 
-        public string GetMajorVersion() => StandIn.Value("ProxyToQb", "MajorVersion");
+        public string GetActiveSku()
+        {
+            return StandIn.Value("ProxyToQb", "ActiveSku");
+        }
 
-        public string GetMinorVersion() => StandIn.Value("ProxyToQb", "MinorVersion");
+        public string GetCountry()
+        {
+            return StandIn.Value("ProxyToQb", "Country");
+        }
 
-        public string GetActiveSku() => StandIn.Value("ProxyToQb", "ActiveSku");
+        public int GetReleaseNumber()
+        {
+            return StandIn.Number("ProxyToQb", "ReleaseNumber");
+        }
 
-        public string GetCountry() => StandIn.Value("ProxyToQb", "Country");
+        public string GetReleaseString()
+        {
+            return StandIn.Value("ProxyToQb", "ReleaseString");
+        }
 
-        public int GetReleaseNumber() => StandIn.Number("ProxyToQb", "ReleaseNumber");
+        public string GetUserIndustry()
+        {
+            return StandIn.Value("ProxyToQb", "UserIndustry");
+        }
 
-        public string GetReleaseString() => StandIn.Value("ProxyToQb", "ReleaseString");
-
-        public string GetUserIndustry() => StandIn.Value("ProxyToQb", "UserIndustry");
-
-        public string GetQBBuildNo() => StandIn.Value("ProxyToQb", "QBBuildNo");
-
+        public string GetQBBuildNo()
+        {
+            return StandIn.Value("ProxyToQb", "QBBuildNo");
+        }
 
         /// <summary>Sends a login/sync event to QuickBooks' tracking (Splunk): recorded.</summary>
         public void TrackLoginSync(string message)
         {
             StandIn.Record("QuickBooks", "TrackLoginSync " + message);
         }
-
     }
 }

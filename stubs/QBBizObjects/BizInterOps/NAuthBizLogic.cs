@@ -6,11 +6,52 @@ namespace QBBizObjects.BizInterOps
 
     public partial class NAuthBizLogic
     {
-        public string RegistrationNumber => StandIn.Value("NAuthBizLogic", "RegistrationNumber");
-        public string LicenseNumber => StandIn.Value("NAuthBizLogic", "LicenseNumber");
-        public string InstallId => StandIn.Value("NAuthBizLogic", "InstallId");
-        public string CompanyName => StandIn.Value("NAuthBizLogic", "CompanyName");
-        public string AuthID => StandIn.Value("NAuthBizLogic", "AuthID");
-        public bool IsAdmin => StandIn.Flag("NAuthBizLogic", "IsAdmin");
+        public string RegistrationNumber
+        {
+            get
+            {
+                return StandIn.Value("NAuthBizLogic", "RegistrationNumber");
+            }
+        }
+
+        public string LicenseNumber
+        {
+            get
+            {
+                return StandIn.Value("NAuthBizLogic", "LicenseNumber");
+            }
+        }
+
+        public string InstallId
+        {
+            get
+            {
+                return StandIn.Value("NAuthBizLogic", "InstallId");
+            }
+        }
+
+        public string CompanyName
+        {
+            get
+            {
+                return StandIn.Value("NAuthBizLogic", "CompanyName");
+            }
+        }
+
+        public string AuthID
+        {
+            get
+            {
+                return StandIn.Value("NAuthBizLogic", "AuthID");
+            }
+        }
+
+        public bool IsAdmin
+        {
+            get
+            {
+                return StandIn.Flag("NAuthBizLogic", "IsAdmin");
+            }
+        }
     }
 }

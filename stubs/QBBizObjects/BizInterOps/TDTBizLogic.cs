@@ -6,7 +6,10 @@ namespace QBBizObjects.BizInterOps
 
     public partial class TDTBizLogic
     {
-        private static string Read(string key) => StandIn.Value("TDTBizLogic", key);
+        private static string Read(string key)
+        {
+            return StandIn.Value("TDTBizLogic", key);
+        }
 
         private static string Write(string call, params object[] args)
         {
@@ -14,48 +17,198 @@ namespace QBBizObjects.BizInterOps
             return Read(call);
         }
 
-        public void SubscribeToNotifications2(string bstrFeature) => Write("SubscribeToNotifications2", bstrFeature);
-        public void SubscribeToNotifications() => Write("SubscribeToNotifications");
+        public void SubscribeToNotifications2(string bstrFeature)
+        {
+            Write("SubscribeToNotifications2", bstrFeature);
+        }
+
+        public void SubscribeToNotifications()
+        {
+            Write("SubscribeToNotifications");
+        }
+
         /// <summary>Payment answers are refused: no status.</summary>
-        public string GetPaymentIdentityStatus() => string.Empty;
+        public string GetPaymentIdentityStatus()
+        {
+            return string.Empty;
+        }
+
         /// <summary>[TDTBizLogic] GetQBUserData.&lt;data&gt;</summary>
-        public string GetQBUserData(string bstrData) => Read("GetQBUserData." + bstrData);
-        public string isRealmMergeLinkingEnabled() => Read("isRealmMergeLinkingEnabled");
-        public string GetBalanceForAccountType(string bstrAccountData) => Read("GetBalanceForAccountType");
-        public string CreateTxns(string txnRequests, bool bFullResponse) => Write("CreateTxns", txnRequests, bFullResponse);
-        public string SavePaymentTxn(string bstrRequest) => Write("SavePaymentTxn", bstrRequest);
-        public void CreateAccount(string bstrAccountName, string bstrAccountType, string bstrAccountNumber) => Write("CreateAccount", bstrAccountName, bstrAccountType, bstrAccountNumber);
-        public string GetReconPaymentData() => Read("GetReconPaymentData");
-        public string GetReconPaymentParams(bool IsAccountDefault) => Read("GetReconPaymentParams");
-        public void OpenTxnForm(string txnType, string txnID) => Write("OpenTxnForm", txnType, txnID);
-        public string ProcessQBRequest(string bstrRequest) => Write("ProcessQBRequest", bstrRequest);
-        public void SetCustomerSearchResult(string bstrCustomerSearchResult) => Write("SetCustomerSearchResult", bstrCustomerSearchResult);
-        public void SetCustomerListData(string bstrCustomerData) => Write("SetCustomerListData", bstrCustomerData);
-        public void SetItemListData(string bstrItemData) => Write("SetItemListData", bstrItemData);
-        public void SetCustomerData(string bstrCustomerData) => Write("SetCustomerData", bstrCustomerData);
-        public void SetLineItemsSearchResult(string bstrLineItemsSearchResult) => Write("SetLineItemsSearchResult", bstrLineItemsSearchResult);
-        public void NotifyTransactionChanged(string bstrTransInfo) => Write("NotifyTransactionChanged", bstrTransInfo);
-        public void SetReconFeeData(string bstrFeeData) => Write("SetReconFeeData", bstrFeeData);
-        public void SetReconBatchData(string bstrBatchData) => Write("SetReconBatchData", bstrBatchData);
-        public void SetReconPaymentData(string paymentData, string undepFundsStartDate, bool isUndepFundsAccntDefault) => Write("SetReconPaymentData", paymentData, undepFundsStartDate, isUndepFundsAccntDefault);
-        public void SetTransactionID(string bstrTransactionID) => Write("SetTransactionID", bstrTransactionID);
-        public void setEInvoicedTransactionData(string bstrEInvoicedTransactionData) => Write("setEInvoicedTransactionData", bstrEInvoicedTransactionData);
+        public string GetQBUserData(string bstrData)
+        {
+            return Read("GetQBUserData." + bstrData);
+        }
+
+        public string isRealmMergeLinkingEnabled()
+        {
+            return Read("isRealmMergeLinkingEnabled");
+        }
+
+        public string GetBalanceForAccountType(string bstrAccountData)
+        {
+            return Read("GetBalanceForAccountType");
+        }
+
+        public string CreateTxns(string txnRequests, bool bFullResponse)
+        {
+            return Write("CreateTxns", txnRequests, bFullResponse);
+        }
+
+        public string SavePaymentTxn(string bstrRequest)
+        {
+            return Write("SavePaymentTxn", bstrRequest);
+        }
+
+        public void CreateAccount(string bstrAccountName, string bstrAccountType, string bstrAccountNumber)
+        {
+            Write("CreateAccount", bstrAccountName, bstrAccountType, bstrAccountNumber);
+        }
+
+        public string GetReconPaymentData()
+        {
+            return Read("GetReconPaymentData");
+        }
+
+        public string GetReconPaymentParams(bool IsAccountDefault)
+        {
+            return Read("GetReconPaymentParams");
+        }
+
+        public void OpenTxnForm(string txnType, string txnID)
+        {
+            Write("OpenTxnForm", txnType, txnID);
+        }
+
+        public string ProcessQBRequest(string bstrRequest)
+        {
+            return Write("ProcessQBRequest", bstrRequest);
+        }
+
+        public void SetCustomerSearchResult(string bstrCustomerSearchResult)
+        {
+            Write("SetCustomerSearchResult", bstrCustomerSearchResult);
+        }
+
+        public void SetCustomerListData(string bstrCustomerData)
+        {
+            Write("SetCustomerListData", bstrCustomerData);
+        }
+
+        public void SetItemListData(string bstrItemData)
+        {
+            Write("SetItemListData", bstrItemData);
+        }
+
+        public void SetCustomerData(string bstrCustomerData)
+        {
+            Write("SetCustomerData", bstrCustomerData);
+        }
+
+        public void SetLineItemsSearchResult(string bstrLineItemsSearchResult)
+        {
+            Write("SetLineItemsSearchResult", bstrLineItemsSearchResult);
+        }
+
+        public void NotifyTransactionChanged(string bstrTransInfo)
+        {
+            Write("NotifyTransactionChanged", bstrTransInfo);
+        }
+
+        public void SetReconFeeData(string bstrFeeData)
+        {
+            Write("SetReconFeeData", bstrFeeData);
+        }
+
+        public void SetReconBatchData(string bstrBatchData)
+        {
+            Write("SetReconBatchData", bstrBatchData);
+        }
+
+        public void SetReconPaymentData(string paymentData, string undepFundsStartDate, bool isUndepFundsAccntDefault)
+        {
+            Write("SetReconPaymentData", paymentData, undepFundsStartDate, isUndepFundsAccntDefault);
+        }
+
+        public void SetTransactionID(string bstrTransactionID)
+        {
+            Write("SetTransactionID", bstrTransactionID);
+        }
+
+        public void setEInvoicedTransactionData(string bstrEInvoicedTransactionData)
+        {
+            Write("setEInvoicedTransactionData", bstrEInvoicedTransactionData);
+        }
 
         // the EMV card reader
-        public void StartEMV(string bstrTransactionAmt) => Write("StartEMV", bstrTransactionAmt);
-        public string EMVProcessorResult() => Read("EMVProcessorResult");
-        public void ConnectDevice() => Write("ConnectDevice");
-        public void DisconnectDevice() => Write("DisconnectDevice");
-        public void InitializeSession() => Write("InitializeSession");
-        public void ResetSession() => Write("ResetSession");
-        public void CancelCheckCard() => Write("CancelCheckCard");
-        public void HandleAidSelecttion() => Write("HandleAidSelecttion");
-        public void ShowFinalConfirmationWindow() => Write("ShowFinalConfirmationWindow");
-        public void SendOnlineProcessResult(string bstrProcessingRes) => Write("SendOnlineProcessResult", bstrProcessingRes);
-        public string EMVGetCardParameters() => Read("EMVGetCardParameters");
-        public string EMVGetBatchData() => Read("EMVGetBatchData");
-        public string DecodeTlvData(string bstrData, string bstrTags) => Read("DecodeTlvData");
-        public void GetEmvDeviceInfo() => Write("GetEmvDeviceInfo");
+        public void StartEMV(string bstrTransactionAmt)
+        {
+            Write("StartEMV", bstrTransactionAmt);
+        }
+
+        public string EMVProcessorResult()
+        {
+            return Read("EMVProcessorResult");
+        }
+
+        public void ConnectDevice()
+        {
+            Write("ConnectDevice");
+        }
+
+        public void DisconnectDevice()
+        {
+            Write("DisconnectDevice");
+        }
+
+        public void InitializeSession()
+        {
+            Write("InitializeSession");
+        }
+
+        public void ResetSession()
+        {
+            Write("ResetSession");
+        }
+
+        public void CancelCheckCard()
+        {
+            Write("CancelCheckCard");
+        }
+
+        public void HandleAidSelecttion()
+        {
+            Write("HandleAidSelecttion");
+        }
+
+        public void ShowFinalConfirmationWindow()
+        {
+            Write("ShowFinalConfirmationWindow");
+        }
+
+        public void SendOnlineProcessResult(string bstrProcessingRes)
+        {
+            Write("SendOnlineProcessResult", bstrProcessingRes);
+        }
+
+        public string EMVGetCardParameters()
+        {
+            return Read("EMVGetCardParameters");
+        }
+
+        public string EMVGetBatchData()
+        {
+            return Read("EMVGetBatchData");
+        }
+
+        public string DecodeTlvData(string bstrData, string bstrTags)
+        {
+            return Read("DecodeTlvData");
+        }
+
+        public void GetEmvDeviceInfo()
+        {
+            Write("GetEmvDeviceInfo");
+        }
 
         /// <summary>A card token from the payments server: recorded, and refused (no token).</summary>
         public string GetCardBasedToken(string header, string body)

@@ -5,10 +5,25 @@ namespace ManagedCommon.Utils.Tracing
 
     public static class TraceMessage
     {
-        public static void Error(string message) => Write("Error", message);
-        public static void Warning(string message) => Write("Warning", message);
-        public static void Info(string message) => Write("Info", message);
-        public static void Debug(string message) => Write("Debug", message);
+        public static void Error(string message)
+        {
+            Write("Error", message);
+        }
+
+        public static void Warning(string message)
+        {
+            Write("Warning", message);
+        }
+
+        public static void Info(string message)
+        {
+            Write("Info", message);
+        }
+
+        public static void Debug(string message)
+        {
+            Write("Debug", message);
+        }
 
         private static void Write(string level, string message)
         {

@@ -6,6 +6,9 @@ namespace QBBizObjects.BizInterOps.Payments
 
     public partial class PaymentsOnboarding
     {
-        public string getValueByKey(string key) => StandIn.Value("PaymentsOnboarding", key);
+        public string getValueByKey(string key)
+        {
+            return StandIn.Value("PaymentsOnboarding", key);
+        }
     }
 }
