@@ -55,7 +55,7 @@ int GetPersonasOfRealm(uint16_t **retPersonas)
 static char *grants[MAX_GRANTS];
 static int grantCount;
 
-int StandInGranted(const char *name)
+static int StandInGranted(const char *name)
 {
     for (int i = 0; i < grantCount; i++)
         if (strcmp(grants[i], name) == 0)
