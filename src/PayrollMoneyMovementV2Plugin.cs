@@ -20,7 +20,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
                 , CalloutControlId = "14352"
                 , HapId = "article000008"
                 , RFAPointOfNeed = "PayrollACTDD"
-                , RFAPreRoaUrl = "http://downloads.example/oii/RFA/RFAPreROA.html"
+                , RFAPreRoaUrl = "https://downloads.example/oii/RFA/RFAPreROA.html"
                 , RFAOfferingRoles = "Payroll_Manager"
                 , RFAUrl = ""
                 , RFAShowEducationPopUp = "False"
@@ -95,11 +95,11 @@ namespace QuickBooks.AppShell.Plugins.Payroll
                 string url = string.Empty;
                 if (IsAssisted())
                 {
-                    url = PayrollPluginConfigHelper.GetDCEValue("RfaPreROAURL", "http://downloads.example/oii/RFA/RFAPreROA.html");
+                    url = PayrollPluginConfigHelper.GetDCEValue("RfaPreROAURL", "https://downloads.example/oii/RFA/RFAPreROA.html");
                 }
                 else
                 {
-                    url = PayrollPluginConfigHelper.GetDCEValue("RfaPreROAURL", "http://downloads.example/oii/RFA/RFAPreROA.html");
+                    url = PayrollPluginConfigHelper.GetDCEValue("RfaPreROAURL", "https://downloads.example/oii/RFA/RFAPreROA.html");
                 }
                 return url;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -110,6 +111,12 @@ namespace Tests
 
             // V2 hands its calls to the browser's dispatcher: no browser control here, so the page gets the empty answer
             Assert.Equal("", window.Call("ActiveXPrefsBizObjectV2", "GetACEValue", window.BrowserId, "ServiceEnv"));
+
+            // XML files are read from the program's own folder only
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "qbdt-prefs-test.xml"), "<prefs><tab>deposits</tab></prefs>");
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), "qbdt-prefs-test.xml"), "<prefs><tab>sales</tab></prefs>");
+            Assert.Equal("<prefs><tab>deposits</tab></prefs>", window.Call("ActiveXPrefsBizObject", "getXMLString", "qbdt-prefs-test.xml"));
+            Assert.Equal("", window.Call("ActiveXPrefsBizObject", "getXMLString", Path.Combine(Path.GetTempPath(), "qbdt-prefs-test.xml")));
         }
 
         [Fact]
@@ -186,19 +193,20 @@ namespace Tests
             StandInSettings.Write("[DCE:INSTANTFUNDING]\ncdnLink=https://cdn.pay.test/access_point.html\nInstantFundingPlugin={\"width\":\"280\"}\n" +
                 "[ProxyToQb]\nAuthId=9130354321\nIsUserMasterAdmin=1\n");
             var window = PluginWindow.Open("InstantFundingPlugin", "{\"source\":\"invoice\",\"guid\":\"G-1\"}").Settings;
-            string prefix = "https://paymentslogin.example/j/qbn/auth/employee?url=https://cdn.pay.test/access_point.html?";
-            Assert.StartsWith(prefix, window["Url"]);
+            string prefix = "https://paymentslogin.example/j/qbn/auth/employee?url=";
+            Assert.StartsWith(prefix + "https%3a%2f%2fcdn.pay.test%2faccess_point.html%3f", window["Url"]);
+            string accessPoint = Uri.UnescapeDataString(window["Url"].Substring(prefix.Length));
             Assert.Equal("realmId=9130354321&userPersona=MMa&source=invoice&guid=G-1",
-                Encoding.UTF8.GetString(Convert.FromBase64String(window["Url"].Substring(prefix.Length))));
+                Encoding.UTF8.GetString(Convert.FromBase64String(accessPoint.Substring("https://cdn.pay.test/access_point.html?".Length))));
             Assert.Equal("280", window["Width"]);
             Assert.Equal("Callout", window["WindowType"]);
             Assert.Equal("14407", window["CalloutControlId"]);
 
             StandInSettings.Write("[ProxyToQb]\nIsUserMasterAdmin=1\n");
             window = PluginWindow.Open("InstantFundingPlugin").Settings;
-            prefix = "https://paymentslogin.example/j/qbn/auth/employee?url=https://download.example/instantFunding/prd/Page/access_point.html?";
+            accessPoint = Uri.UnescapeDataString(window["Url"].Substring(prefix.Length));
             Assert.Equal("realmId=&userPersona=NA&source=receivePayments&guid=",
-                Encoding.UTF8.GetString(Convert.FromBase64String(window["Url"].Substring(prefix.Length))));
+                Encoding.UTF8.GetString(Convert.FromBase64String(accessPoint.Substring("https://download.example/instantFunding/prd/Page/access_point.html?".Length))));
 
             Assert.Equal("https://paymentslogin.example/j/qbn/auth/employee?url=https%3a%2f%2fif.pay.test%2fx%3fa%3d1",
                 PluginWindow.Open("InstantFundingPlugin", "{\"url\":\"https://if.pay.test/x?a=1\",\"WindowType\":\"Modal\"}").Settings["Url"]);
@@ -231,6 +239,7 @@ namespace Tests
             Assert.Equal("https://onboard.pay.test/", window.Settings["Url"]);
             Assert.Equal("1210", window.Settings["MinWidth"]);
             Assert.Equal("780", window.Settings["MinHeight"]);
+            Assert.Equal("https://download.example/oii/RFA/RFAPreROA.html", window.Settings["RFAPreRoaUrl"]);
             Assert.StartsWith("Intuit Account setup for <Bold>company_name<Bold> is pending.", window.Settings["UserMsgOnPreClose"]);
             Assert.Equal(window.BrowserId, window.Call("QBDTPaymentsOnboarding", "getBrowserInstanceID"));
 

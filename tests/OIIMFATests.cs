@@ -39,6 +39,9 @@ namespace Tests
             Assert.Equal("700", window.Settings["Height"]);
             Assert.Equal("Phone Verification", window.Settings["WindowTitle"]);
             Assert.Null(window.Call("data", "getUrlAfterPreMFACheck"));
+
+            StandInSettings.Write("[FeaturesBridge]\nGetRealmId=9130354321\n");
+            Assert.Equal("https://downloads.example/rfa/RFAPreROA.html", PluginWindow.Open("OIIMFAPlugin").Settings["RFAPreRoaUrl"]);
         }
 
         [Fact]

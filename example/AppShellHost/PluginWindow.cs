@@ -139,7 +139,7 @@ namespace AppShellHost
         {
             if (result == null || result is string || result.GetType().IsPrimitive)
             {
-                return Convert.ToString(result, CultureInfo.InvariantCulture) ?? "null";
+                return result == null ? "null" : Convert.ToString(result, CultureInfo.InvariantCulture);
             }
             return JsonConvert.SerializeObject(result);
         }

@@ -5,6 +5,7 @@ using ManagedCommon.Utils.Tracing;
 using QBBizObjects.Utils;
 using ManagedCommon.Utils;
 using System.Xml;
+using System.IO;
 
 namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
 {
@@ -564,9 +565,21 @@ namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
         {
             try
             {
+                // the page reads only XML files inside the program's own folder
+                string baseDir = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory);
+                if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                {
+                    baseDir += Path.DirectorySeparatorChar;
+                }
+                string fullPath = Path.GetFullPath(Path.Combine(baseDir, xmlFilePath));
+                if (!fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
+                {
+                    TraceMessage.Error("PrefsBizObject:getXMLString the file is outside the program's folder");
+                    return string.Empty;
+                }
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(xmlFilePath);
+                doc.Load(fullPath);
                 return doc.OuterXml;
             }
             catch (Exception e)

@@ -39,7 +39,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
         EnableFileDownload = "True",
         EnableBrowserExperience = "True",
         RFAPointOfNeed = "PayrollHcmGuidelineLaunch",
-         RFAPreRoaUrl = "http://http-download.example/oii/RFA/RFAPreROA.html",
+         RFAPreRoaUrl = "https://http-download.example/oii/RFA/RFAPreROA.html",
          RFAOfferingRoles = "Payroll_Manager",
          RFAUrl = "",
          RFAShowEducationPopUp = "False",
@@ -124,7 +124,7 @@ namespace QuickBooks.AppShell.Plugins.Payroll
         {
             get
             {
-                return HcmPayrollPluginConfigHelper.GetINIDCEValue("RfaPreROAURL", "http://http-download.example/oii/RFA/RFAPreROA.html");
+                return HcmPayrollPluginConfigHelper.GetINIDCEValue("RfaPreROAURL", "https://http-download.example/oii/RFA/RFAPreROA.html");
             }
         }
 

@@ -108,6 +108,10 @@ namespace QuickBooks.AppShell.Plugins.MileagePlugin
 
                      });
             }
+            else
+            {
+                responseStr = MileageProxyToQB.MileageGetUserControlError();
+            }
 
             return responseStr;
         }

@@ -84,9 +84,13 @@ namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
                     }
 
                     var dictionary = JsonConvert.DeserializeObject<Dictionary<String, String>> (eventData);
-                    if (!dictionary.TryGetValue ("browserTitle", out browserTitle))
+                    if (!dictionary.TryGetValue ("browserTitle", out String returnedTitle))
                     {
                         TraceMessage.Error ("CEFBrowserPlugin::onBrowserTitleChanged browserTitle is not returned");
+                    }
+                    else
+                    {
+                        browserTitle = returnedTitle;
                     }
                 }
             }

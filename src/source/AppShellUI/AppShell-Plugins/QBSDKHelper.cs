@@ -58,14 +58,19 @@ namespace QuickBooks.AppShell.Plugins.Common
             {
                 if (requestProcessor != null)
                 {       
-                    if (ticket != string.Empty)
+                    try
                     {
-                        requestProcessor.EndSession(ticket);
-                        ticket = string.Empty;
+                        if (ticket != string.Empty)
+                        {
+                            requestProcessor.EndSession(ticket);
+                            ticket = string.Empty;
+                        }
                     }
-
-                    requestProcessor.CloseConnection();
-                    requestProcessor = null;
+                    finally
+                    {
+                        requestProcessor.CloseConnection();
+                        requestProcessor = null;
+                    }
                 }
             }
 

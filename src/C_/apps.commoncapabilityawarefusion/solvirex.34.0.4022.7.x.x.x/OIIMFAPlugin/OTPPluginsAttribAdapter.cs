@@ -8,7 +8,7 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
 {
     internal class OTPPluginsAttribAdapter<T> where T : IOTPPluginAttribs {
         private static string RealmAbsentRFAPreROA = "https://downloads.example/realm/PreROAV2.html";
-        private static string RealmPresentRFAPreROA = "http://downloads.example/rfa/RFAPreROA.html";
+        private static string RealmPresentRFAPreROA = "https://downloads.example/rfa/RFAPreROA.html";
         private static string PreROAURL = "https://downloads.example/realm/PreROAV2.html";
         private string m_title;
         private string m_pluginURL;
@@ -159,6 +159,8 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
             try
             {
                 _mfaURL = null;
+                m_performPreMFA = false;
+                m_customJSONPluginContext = null;
                 dynamic jsonContext = JsonConvert.DeserializeObject(inputContext);
                 if (jsonContext != null)
                 {

@@ -11,7 +11,7 @@ namespace QuickBooks.AppShell.Plugins.Payments
         MinHeight = "300",
         MinWidth = "400",
         IsWindowResizable = "true",
-        RFAPreRoaUrl = "http://download.example/oii/RFA/RFAPreROA.html",
+        RFAPreRoaUrl = "https://download.example/oii/RFA/RFAPreROA.html",
         RFAUrl = "",
         RFAShowEducationPopUp = "False",
         RFABusinessRoles = "CA",
@@ -119,7 +119,7 @@ namespace QuickBooks.AppShell.Plugins.Payments
         {
             get
             {
-                return SafeValue("RFAPreROAURL", "http://download.example/oii/RFA/RFAPreROA.html");
+                return SafeValue("RFAPreROAURL", "https://download.example/oii/RFA/RFAPreROA.html");
             }
         }
 

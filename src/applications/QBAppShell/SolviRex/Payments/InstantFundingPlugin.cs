@@ -191,7 +191,7 @@ namespace QuickBooks.AppShell.Plugins.Payments
 
                     if (paymentLoginUrl == null)
                     {
-                        paymentLoginUrl = GetAccessPointURL();
+                        paymentLoginUrl = HttpUtility.UrlEncode(GetAccessPointURL());
                     }
                     else
                     {

@@ -549,7 +549,8 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 
             if (_shouldCallRefresh)
             {
-                returnCode = doRefreshSession();
+                int refreshCode = doRefreshSession();
+                returnCode = (returnCode == ERROR_NONE) ? refreshCode : returnCode;
             }
 
             string failureUrl = getFailureRedirectionURL();
