@@ -61,15 +61,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ReconnectNeedsAUserOfTheRealmAndAnAppIdWithItsSourceMachine()
+        public void ReconnectNeedsAUserOfTheRealmAndAnAppNameOnlyForAnAppFromAnotherMachine()
         {
             StandInSettings.Write(Admin.Replace("IsUserPartOfRealm=9130355512", "IsUserPartOfRealm=5550001111"));
             PluginWindow window = PluginWindow.Open("QBAppStorePlugin");
             Assert.Equal("{\"StatusCode\":1,\"Message\":\"Login with proper user OII credentials and try again\"}",
                 window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-ship", "M-OLD"));
 
+            // no source machine: the realm's connection is reconnected without an app name
             StandInSettings.Write(Admin);
-            Assert.Null(window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-ship", ""));
+            Assert.NotNull(window.Call("QBDTAppstoreAsync", "reconnectWssConnectionAsync", "app-ship", ""));
+            Assert.Contains("WebConnector: ReconnectWssConnection 9130355512 ius-5521 app-ship C:\\Company\\Northwind.qbw ", StandIn.Records);
         }
 
         [Fact]

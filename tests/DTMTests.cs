@@ -226,7 +226,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UploadPutsTheFileToThePresignedUrlAndDeletesItUnlessBackedUp()
+        public void UploadPutsTheFileToThePresignedUrlAndDeletesItOnceUploadedUnlessBackedUp()
         {
             int port = FreePort();
             var listener = new HttpListener();
@@ -248,7 +248,18 @@ namespace Tests
                 StandInSettings.Write(File.ReadAllText(Environment.GetEnvironmentVariable("QBDT_STANDIN")).Replace("BackupBeanstalk=1", ""));
                 received = Receive(listener, HttpStatusCode.Forbidden);
                 Assert.Equal(403, window.Call("DTMAsync", "UploadFileToAWSS3UsingPreSignedUrl", url, file, "", "30", "true"));
+                Assert.True(File.Exists(file));
+                received = Receive(listener, HttpStatusCode.OK);
+                Assert.Equal(200, window.Call("DTMAsync", "UploadFileToAWSS3UsingPreSignedUrl", url, file, "", "30", "true"));
                 Assert.False(File.Exists(file));
+
+                // the payroll logs are zipped for the upload and cleaned up after it, also when it fails
+                string logs = Directory.CreateDirectory(Path.Combine(root, "logs")).FullName;
+                File.WriteAllText(Path.Combine(logs, "QBXLAdinExport.log"), "export log");
+                Assert.Equal(-1, window.Call("DTMAsync", "UploadPayrollLogs", "", logs, "", "30", "c1"));
+                received = Receive(listener, HttpStatusCode.OK);
+                Assert.Equal(200, window.Call("DTMAsync", "UploadPayrollLogs", url, logs, "", "30", "c1"));
+                Assert.Equal(new[] { Path.Combine(logs, "QBXLAdinExport.log") }, Directory.GetFileSystemEntries(logs));
 
                 SaveExport(window, root, Guid);
                 received = Receive(listener, HttpStatusCode.OK);

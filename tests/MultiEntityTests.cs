@@ -49,7 +49,7 @@ namespace Tests
             PluginWindow window = PluginWindow.Open("MultiEntityPlugin");
 
             Assert.Equal("2.0", window.Call("MultiEntity", "multiEntityPluginVersion"));
-            Assert.Equal(((int)StatusCode.STATUS_SUCCESS).ToString(), window.Call("MultiEntity", "doesTransactionIdExists", "b1", "true", "T-12"));
+            Assert.Equal(((int)StatusCode.ERR_INVALID_INPUT).ToString(), window.Call("MultiEntity", "doesTransactionIdExists", "b1", "true", "T-12"));
             Assert.Empty(StandIn.Records);
         }
 

@@ -270,6 +270,7 @@ namespace QuickBooks.AppShell.Plugins.TaskManagerPlugin
         public bool syncAutoRejectedData(string browserInstanceId, object[] requestBody)
         {
             bool DataSynced = false;
+            bool syncFailed = false;
 
             try
             {
@@ -303,7 +304,8 @@ namespace QuickBooks.AppShell.Plugins.TaskManagerPlugin
                     {
                         userControl.Dispatcher.Invoke((Action)(() =>
                         {
-                            DataSynced = TaskManagerProxyToQB.syncAutoRejectedData(txnId, tView);
+                            DataSynced = TaskManagerProxyToQB.syncAutoRejectedData(txnId, tView) && !syncFailed;
+                            syncFailed = !DataSynced;
                         }));
                     }
                 }

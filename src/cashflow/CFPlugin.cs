@@ -74,7 +74,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 
                 urlParams = "?realmId=" + realmId
                                 + "&guid=" + fileGuid
-                                + "&context=" + context;
+                                + "&context=" + Uri.EscapeDataString(context);
                 QBEnvironment qbEnv;
                 String cfPluginUrl = String.Empty;
                 qbEnv = QBEnvironment.CreateQBEnvironment();

@@ -313,7 +313,7 @@ namespace QuickBooks.AppShell.Plugins.FTU
 
         private bool EvaluateAndUpdateRuleCriteria(JValue valueToEvaluate, String key)
         {
-            String aceRule = valueToEvaluate.Value.ToString();
+            String aceRule = valueToEvaluate.Value?.ToString();
             bool evaluateRuleCriteria = false;
             if (!String.IsNullOrEmpty(aceRule))
             {

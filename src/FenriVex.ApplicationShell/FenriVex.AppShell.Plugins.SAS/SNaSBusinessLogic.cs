@@ -612,6 +612,7 @@ namespace QuickBooks.AppShell.Plugins.SASPlugin
 
             try
             {
+                retValue = SNSBusinessLogicError.getSNSBusinessLogicErrorMsg("Error while calling SNS native method", SNSBusinessLogicErrorCode.SNSNativeMethodError);
                 dynamic jObj = JsonConvert.DeserializeObject(param);
                 filePath = (string)jObj.DocPath;
 

@@ -75,7 +75,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 TraceMessage.Info (infoMessage);
                 Helper.TrackingToSplunkAndDataLake ("DTM_MIGRATION", "UPLOAD_TO_S3", "MENU", infoMessage);
          
-                if (deleteBeanstalkFile && File.Exists(strFilePath) && false == CanBackupBeanstalkFile())
+                if (deleteBeanstalkFile && retVal == 200 && File.Exists(strFilePath) && false == CanBackupBeanstalkFile())
                 {
                     File.Delete(strFilePath);
                 }      
@@ -90,6 +90,8 @@ namespace QuickBooks.AppShell.Plugins.DTM
          public int UploadPayrollLogs(String strPresignedUrl, String folderPath, String requestHeaders, int timeoutSeconds, String companyId)
         {
             int retVal = -1;
+            string payrollLogs = null;
+            string destinationPath = null;
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             sw.Start();
             try
@@ -107,7 +109,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 string strInofFilePath = Path.Combine(payrollFolderpath, "QBXLAdinExport.log");
                 string strPayrollDataFile = Path.Combine(payrollFolderpath, "ExcelPayrollDataExport.log");
                 
-                string payrollLogs = Path.Combine(payrollFolderpath,"payrollLogs");
+                payrollLogs = Path.Combine(payrollFolderpath,"payrollLogs");
                 
                 if (!Directory.Exists(payrollLogs))
                 {
@@ -124,7 +126,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                     File.Copy(strPayrollDataFile, Path.Combine(payrollLogs, "ExcelPayrollDataExport.log"));
                 }
 
-                string destinationPath = Path.Combine(payrollFolderpath, "payrollLogs.zip");
+                destinationPath = Path.Combine(payrollFolderpath, "payrollLogs.zip");
                 ZipFile.CreateFromDirectory(payrollLogs, destinationPath, CompressionLevel.Optimal, true);
 
                 NetworkCalls networkCalls = new NetworkCalls ();
@@ -133,9 +135,6 @@ namespace QuickBooks.AppShell.Plugins.DTM
                                         
                 string infoMessage = string.Format ("DesktopMigration::PayrollFile TimeTaken={0}", sw.Elapsed.TotalMilliseconds.ToString ("0"));
 
-                Directory.Delete(payrollLogs, true);
-                File.Delete(destinationPath);
-
                 TraceMessage.Info (infoMessage);
                 Helper.TrackingToSplunkAndDataLake ("DTM_MIGRATION", "UPLOAD_PAYROLL_FILE_TO_S3", "MENU", infoMessage);
              
@@ -143,6 +142,17 @@ namespace QuickBooks.AppShell.Plugins.DTM
             catch(Exception ex)
             {
                 TraceMessage.Error ("DesktopMigration::Error - MethodName=UploadFileToAWSS3UsingPreSignedUrl, Severe_Error=False, Error_Message=UploadFileToAWSS3UsingPreSignedUrl caught exception :"+ex.Message);
+            }
+            finally
+            {
+                if (payrollLogs != null && Directory.Exists(payrollLogs))
+                {
+                    Directory.Delete(payrollLogs, true);
+                }
+                if (destinationPath != null)
+                {
+                    File.Delete(destinationPath);
+                }
             }
             return retVal;
         }
@@ -769,6 +779,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             {
                 TraceMessage.Error("TemplateMigration::Error - MethodName=getTemplateExportByTransactionTypeInfo, Error_Message=DTMBusinessLogic::getTemplateExportByTransactionTypeInfo caught exception :" + ex.Message);
                 exportInfo["exportError"] = ex.Message;
+                exportInfo["zipCreated"] = false;
                 FinalizeTemplateExportInfoSuccess(exportInfo, includeTemplateZipPath);
                 deleteTemplateFolderPath();
                 return JsonConvert.SerializeObject(exportInfo);

@@ -78,7 +78,7 @@ namespace QuickBooks.AppShell.Plugins.ShippingManagerSetupPlugin
                 ManagedCommon.Utils.Tracing.TraceMessage.Error("SHIPPING_MANAGER::GetCompanyInfo() - Error while getting company Address" + ex.ToString());
             }
 
-            return strCompanyInfo;
+            return companyJson;
         }
 
         public string GetEmailOfPrimaryAdminOfRealm()

@@ -361,7 +361,11 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                     TraceMessage.Error(string.Format("MULTIENTITY_ERROR : MultiEntityBusinessLogic::sendTransactionResponse failed to delete file. FileId: {0}",
                         fileId));
 
-                    res = deleteNativeTransaction(txnId, browserInstanceId);
+                    res = (status == RequestStatus.Deny) ? deleteRejectedTransaction(requestId, browserInstanceId) : deleteNativeTransaction(txnId, browserInstanceId);
+                    if (StatusCode.SUCCESS == res.StatusCode)
+                    {
+                        res.StatusCode = StatusCode.FAIL;
+                    }
                 }
             }
         }

@@ -102,6 +102,10 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                     if (relation != null)
                     {
                         status = UpdateRelationSybase(relation.SrcRealmId, RequestStatus.REQUESTSTATUS_DENY, browserInstanceId);
+                        if (StatusCode.STATUSCODE_SUCCESS == status)
+                        {
+                            fileIdsToDelete.Add(response.fileAttribute);
+                        }
                     }
                 }
                 else if (RequestType.RELATION_CREATE_REQUEST == requestType)
@@ -118,7 +122,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                             string responseFileId = response?.fileAttribute?.Id;
 
                             GenericResponse result = new GenericResponse();
-                            sendResponseToService(ref result, currentRealmId, relation.SrcRealmId, responseFileId, reqStatus, unixTimeStamp, true, true);
+                            sendResponseToService(ref result, currentRealmId, relation.SrcRealmId, responseFileId, reqStatus, unixTimeStamp, true, false);
                             status = result.StatusCode;
                         }
 

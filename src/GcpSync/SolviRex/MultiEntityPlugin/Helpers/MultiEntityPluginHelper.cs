@@ -55,6 +55,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                         if (item.Item1 != null && item.Item1.fileAttribute != null && item.Item2 != null && item.Item2.Result != null
                                 && StatusCode.Success == item.Item2.Result.StatusCode)
                         {
+                            dbStatus = StatusCode.Error;
                             RelationUpdate relationUpdate = Util.DeserializeJSON<RelationUpdate>(item.Item1.data);
                             if (relationUpdate != null)
                             {
@@ -220,6 +221,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
             catch (Exception exception)
             {
                 TraceMessage.Error("MULTIENTITY_ERROR : MultiEntityPluginHelper::ProcessFDPData caught exception :" + exception.Message);
+                approvalList = null;
             }
             return (approvalList, warningStatusCode);
         }
@@ -278,6 +280,10 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                     {
                         tabData.FDPListInJSON = JsonConvert.SerializeObject(approvalList);
                         tabData.WarningStatusCodeFDPInJSON = warningStatusCode;
+                    }
+                    else
+                    {
+                        tabData.StatusCodeFDPListInJSON = StatusCode.Error;
                     }
                     response.Message = JsonConvert.SerializeObject(tabData);
                     response.StatusCode = (StatusCode)sybaseDataStatus;

@@ -336,6 +336,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
             if(!int.TryParse(txnId, out txnIdParse))
             {
                 TraceMessage.Error("MULTIENTITY_ERROR : MultiEntityBusinessLogic::doesTransactionIdExists failed to parse txn id");
+                ret = StatusCode.ERR_INVALID_INPUT;
                 return JsonConvert.SerializeObject(ret);
             }
             try
@@ -349,6 +350,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
             catch(Exception ex)
             {
                 TraceMessage.Error("MULTIENTITY_ERROR : doesTransactionIdexist caught exception :" + ex.ToString());
+                ret = StatusCode.STATUS_UNKNOWN_ERROR;
             }
 
             return JsonConvert.SerializeObject(ret);

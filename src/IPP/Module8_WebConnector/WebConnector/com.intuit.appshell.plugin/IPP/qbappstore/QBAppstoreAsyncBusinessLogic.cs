@@ -30,8 +30,8 @@ namespace QuickBooks.AppShell.Plugins.QBAppStorePlugin
                     }
 
                     // only check account id, real id, file name, only app name will present in RDM flow
-                    if (string.IsNullOrEmpty(accountId) || string.IsNullOrEmpty(realmId) ||
-                        string.IsNullOrEmpty(companyFilePath) || string.IsNullOrEmpty(appName))
+                    if (string.IsNullOrEmpty(accountId) || string.IsNullOrEmpty(realmId) || string.IsNullOrEmpty(companyFilePath) ||
+                        (string.IsNullOrEmpty(appName) && !string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(source_machine_id)))
                     {
                         throw new Exception("Null or Empty Input parameters");
                     }
@@ -64,6 +64,7 @@ namespace QuickBooks.AppShell.Plugins.QBAppStorePlugin
             }
             catch (Exception e)
             {
+                result = JsonConvert.SerializeObject(new ServiceResponse { StatusCode = ResponseStatusCodes.General_GenericError, Message = "Caught exception" });
                 TraceMessage.Error("WC_3_0_ERROR : QBAppstoreBusinessLogic::reconnectWssConnectionAsync caught exception :" + e.Message);
             }
 
