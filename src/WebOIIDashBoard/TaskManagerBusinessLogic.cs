@@ -304,8 +304,8 @@ namespace QuickBooks.AppShell.Plugins.TaskManagerPlugin
                     {
                         userControl.Dispatcher.Invoke((Action)(() =>
                         {
-                            DataSynced = TaskManagerProxyToQB.syncAutoRejectedData(txnId, tView) && !syncFailed;
-                            syncFailed = !DataSynced;
+                            syncFailed |= !TaskManagerProxyToQB.syncAutoRejectedData(txnId, tView);
+                            DataSynced = !syncFailed;
                         }));
                     }
                 }

@@ -24,14 +24,15 @@ namespace QuickBooks.AppShell.Plugins.QBAppStorePlugin
                     string companyFilePath = FEATURESBRIDGE.GetCompanyFileNameAndPath();
 
                     // only RDM will pass appId and source_machine_id
-                    if (!string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(source_machine_id))
+                    bool isRDMFlow = !string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(source_machine_id);
+                    if (isRDMFlow)
                     {
                         appName = FEATURESBRIDGE.GetAppName(appId, source_machine_id);
                     }
 
                     // only check account id, real id, file name, only app name will present in RDM flow
                     if (string.IsNullOrEmpty(accountId) || string.IsNullOrEmpty(realmId) || string.IsNullOrEmpty(companyFilePath) ||
-                        (string.IsNullOrEmpty(appName) && !string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(source_machine_id)))
+                        (isRDMFlow && string.IsNullOrEmpty(appName)))
                     {
                         throw new Exception("Null or Empty Input parameters");
                     }
