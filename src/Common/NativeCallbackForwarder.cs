@@ -32,12 +32,12 @@ namespace QuickBooks.AppShell.Plugins.Common
         [DllImport("FeaturesBridge.DLL", CallingConvention = CallingConvention.Cdecl)]
         public static extern int BrowserEventForwarder(int eventType, ref string eventData, string caller);
 
-        internal static NativeCallbackReturnCode CallNativeBrowserProc(BrowserEventCode eventType, ref String eventData, string biid)
+        internal static NativeCallbackReturnCode CallNativeBrowserProc(BrowserEventCode eventType, ref String eventData, string nativeCallbackId)
         {
             NativeCallbackReturnCode response = NativeCallbackReturnCode.RET_CONTINUE;
             try
             {
-                response = (NativeCallbackReturnCode)BrowserEventForwarder((int)eventType, ref eventData, caller: biid);               
+                response = (NativeCallbackReturnCode)BrowserEventForwarder((int)eventType, ref eventData, caller: nativeCallbackId);               
             }
             catch(Exception ex)
             {

@@ -12,12 +12,12 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
     class OIIElevatedSession
     {
         private string _authId;
-        private string _tick;
+        private string _ticket;
         private string _trackerId;
         public OIIElevatedSession(string authId, string ticket, string trackerId)
         {
             _authId = authId;
-            _tick = ticket;
+            _ticket = ticket;
             _trackerId = trackerId;
         }
 
@@ -26,7 +26,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
         /// </summary>
         public bool isSteppedUp()
         {
-            return QBProxy.isTicketSteppedUpForUser(_tick, _authId);
+            return QBProxy.isTicketSteppedUpForUser(_ticket, _authId);
         }
 
         /// <summary>
@@ -40,11 +40,11 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 
             // When we enter this flow, initialize to true
             bool bIsTicketRevoked = true;
-            if((!String.IsNullOrEmpty(_authId)) && (!String.IsNullOrEmpty(_tick)))
+            if((!String.IsNullOrEmpty(_authId)) && (!String.IsNullOrEmpty(_ticket)))
             {
                 if (isSteppedUp())
                 {
-                    bIsTicketRevoked = QBProxy.revokeTicketForUser(_tick, _authId);
+                    bIsTicketRevoked = QBProxy.revokeTicketForUser(_ticket, _authId);
                     if (bIsTicketRevoked)
                     {
                         OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.INFO, "revokeIfSteppedUp",
@@ -73,7 +73,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
         {
             bool bIsEleavatedSessionDetailsPresent = false;
             authIdentifierVal = _authId;
-            userTicketVal = _tick;
+            userTicketVal = _ticket;
             if (String.IsNullOrEmpty(authIdentifierVal) || String.IsNullOrEmpty(userTicketVal))
             {
                 OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.ERROR, "getElevatedSessionDetails",
@@ -103,7 +103,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
 
                 if(OIIMFAConfig._isSetStateInQBEnabled)
                 {
-                    bIsMFAStatusSetInQB = QBProxy.setMFAComplete(isMFAComplete, _authId, _tick, canShareDetails, pluginType, OIIMFAConfig._isTicketOfRevocableType, _trackerId);
+                    bIsMFAStatusSetInQB = QBProxy.setMFAComplete(isMFAComplete, _authId, _ticket, canShareDetails, pluginType, OIIMFAConfig._isTicketOfRevocableType, _trackerId);
                     if (!bIsMFAStatusSetInQB)
                     {
                         OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.ERROR, "setMFAStatusInQB", "Failed to set state in QB for user.", _trackerId, _authId, true, "");
