@@ -169,8 +169,8 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
             }
             else if (isCollectingPhone)
             {
-                string DCEAddPolicyDuringCollectionValue = getValueFromDCE(DCEOIIMFASection, QBDTADDPOLICYDURINGCOLLECTION, "1");
-                policyToBeAdded =  (String.Compare(DCEAddPolicyDuringCollectionValue, "1") == 0);
+                string DCEAddPolicyDuringCollectionValue = getValueFromDCE(DCEOIIMFASection, QBDTADDPOLICYDURINGCOLLECTION, DCEEnabledFlag);
+                policyToBeAdded =  (String.Compare(DCEAddPolicyDuringCollectionValue, DCEEnabledFlag) == 0);
             }
 
             return policyToBeAdded;

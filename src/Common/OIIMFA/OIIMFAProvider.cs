@@ -117,7 +117,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
             OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.INFO, "createURLWithReturnCode", "Entering", _trackerId);
 
             string createdReturnURL = OIIMFAConfig.OIIMFAFailedURL;
-            if (returnCode != 0)
+            if (returnCode != ERROR_NONE)
             {
                 OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.INFO, "createURLWithReturnCode", "Error occured. Creating Error URL. Error = ", _trackerId, Convert.ToString(returnCode));
                 try
@@ -186,7 +186,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
         /// </summary>
         int checkMFAForLoggedInUser(bool checkPhone, ref int phoneCount, ref bool isUnverifiedPhoneAvailable, string trackerId)
         {
-            int isAllowedCode = 0;
+            int isAllowedCode = ERROR_NONE;
             try
             {
                 QBProxy.isStepUpAllowedForLoggedInOIIUser(getPluginType(), ref isAllowedCode, checkPhone, ref phoneCount, ref isUnverifiedPhoneAvailable, _trackerId);
@@ -207,7 +207,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
         /// </summary>
         protected int doRefreshSession()
         {
-            int retError = 0;
+            int retError = ERROR_NONE;
             
             OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.INFO, "doRefreshSession", "MFA is complete. Refreshing session.", _trackerId);
             OIIPersistentSession persSession = new OIIPersistentSession(_trackerId);
@@ -341,9 +341,9 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
                         OIIMFALogger.LogOIIMFAMessage(OIIMFALogger.MessageType.ERROR, "getHydratedMFAURLWithRedirection",
                               "StepUp Not allowed For this User. ", _trackerId,
                               "Not doing Step Up", true, this.GetType().Name);
-                        if (allowedForUser == 1)
+                        if (allowedForUser == ERROR_NOPHONEREGISTERED)
                             retError = ERROR_NOPHONEREGISTERED;
-                        else if (allowedForUser == 2)
+                        else if (allowedForUser == ERROR_USERNOTALLOWEDMFA)
                             retError = ERROR_USERNOTALLOWEDMFA;
                         else
                             retError = ERROR_PROVIDERINTERNAL;
@@ -458,7 +458,7 @@ namespace QuickBooks.AppShell.Plugins.Common.OIIMFA
                 }
                 else
                 {
-                    if (returnCode == 0)
+                    if (returnCode == ERROR_NONE)
                     {
                         returnCode = ERROR_INVALIDARGUMENT;
                     }
