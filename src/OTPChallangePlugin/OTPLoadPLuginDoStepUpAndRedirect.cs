@@ -129,8 +129,7 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
 
         public bool performHydration(String browserInstanceId, String message)
         {
-            bool status = QuickBooks.Browser.QBBrowser.Instance.doQBDTODHydration(browserInstanceId, browserInstanceId, QuickBooks.Browser.MessageType.ON_DEMAND, message);
-            return status;
+            return QuickBooks.Browser.QBBrowser.Instance.doQBDTODHydration(browserInstanceId, browserInstanceId, QuickBooks.Browser.MessageType.ON_DEMAND, message);
         }
 
         public void performV1Hydration(String browserInstanceId, String inputURLForHydration)

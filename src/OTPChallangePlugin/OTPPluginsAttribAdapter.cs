@@ -201,9 +201,9 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
             return m_performPreMFA;
         }
 
-        private string getValueFromDCEWithDefault(string key1, string key2, string key3, string defValue)
+        private string getValueFromDCEWithDefault(string section, string key, string subKey, string defValue)
         {
-            string dceValue = ConfigHelper.GetNestedValueFromDCE(key1, key2, key3);
+            string dceValue = ConfigHelper.GetNestedValueFromDCE(section, key, subKey);
             if (String.IsNullOrEmpty(dceValue))
             {
                 dceValue = defValue;

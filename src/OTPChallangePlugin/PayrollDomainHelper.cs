@@ -136,10 +136,10 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
 
         public Boolean isRealmAvailable()
         {
-            bool isPayroll = false;
+            bool realmAvailable = false;
             try
             {
-                isPayroll = !string.IsNullOrEmpty(QBProxy.GetRealmId());
+                realmAvailable = !string.IsNullOrEmpty(QBProxy.GetRealmId());
             }
             catch (Exception ex)
             {
@@ -149,7 +149,7 @@ namespace QuickBooks.AppShell.Plugins.OTPChallangePlugin
                     "Exception in isRealmAvailable.",
                     exceptionDetail: ex.ToString());
             }
-            return isPayroll;
+            return realmAvailable;
         }
 
         public Boolean canInvitePayrollManagers(string roles, bool forMMAOnly, bool includeQBDTUsers)
