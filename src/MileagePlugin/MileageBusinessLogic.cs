@@ -716,7 +716,7 @@ namespace QuickBooks.AppShell.Plugins.MileagePlugin
                 retValue = BusinessLogicError.getBusinessLogicErrorMsg("Error while calling Mileage native method",
                                                                        BusinessLogicErrorCode.NativeMethodError);
                 //validations are only done for fetch stats call
-                if (IsEmpty(beginDate, "beginDate") && IsEmpty(endDate, "endDate"))
+                if (IsNotEmpty(beginDate, "beginDate") && IsNotEmpty(endDate, "endDate"))
                 {
                     if (!callOnDispatcher)
                     {
@@ -738,7 +738,7 @@ namespace QuickBooks.AppShell.Plugins.MileagePlugin
             return retValue;
         }
 
-        private bool IsEmpty(string s, string reason)
+        private bool IsNotEmpty(string s, string reason)
         {
             if (string.IsNullOrEmpty(s.Trim()))
             {
