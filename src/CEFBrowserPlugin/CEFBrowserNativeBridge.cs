@@ -31,8 +31,7 @@ namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
             try
             {
                 ProxyToQb proxy = new ProxyToQb();
-                string val = proxy.GetACEVariableValue(aceValue);
-                return val;
+                return proxy.GetACEVariableValue(aceValue);
 
             }
             catch (Exception ex)
@@ -76,8 +75,7 @@ namespace QuickBooks.AppShell.Plugins.CEFBrowserPlugin
                 switch (flagName)
                 {
                     case "IsAdminUser":
-                        bool isAdmin = proxy.IsAdminUser();
-                        return isAdmin.ToString();
+                        return proxy.IsAdminUser().ToString();
                     case "DBGetUTCTime":
                         return proxy.DBGetUTCTime();
                     default:

@@ -174,8 +174,7 @@ namespace QuickBooks.AppShell.Plugins.Payments
 
         private string Base64Encode(string plainText)
         {
-            var plainTextBytes = Encoding.UTF8.GetBytes(plainText);
-            return System.Convert.ToBase64String(plainTextBytes);
+            return System.Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText));
         }
 
         #region AppShell Window Settings
