@@ -42,16 +42,16 @@ namespace QuickBooks.AppShell.Plugins.Payroll
         {
             get
             {
-                string pluginUrl = "PayrollMoneyMovementV2Plugin";
+                string pluginId = "PayrollMoneyMovementV2Plugin";
                 if (IsAssisted())
                 {
-                    pluginUrl += "Assisted";
+                    pluginId += "Assisted";
                     if (Context.Length > 0)
                     {
-                        if (Context.Contains("showPayrollConfirmationPreROA=true")) pluginUrl += "SAA";
+                        if (Context.Contains("showPayrollConfirmationPreROA=true")) pluginId += "SAA";
                     }
                 }
-                return pluginUrl;
+                return pluginId;
             }
         }
         public string Context { set; get; }
