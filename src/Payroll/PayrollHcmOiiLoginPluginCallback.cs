@@ -44,13 +44,13 @@ namespace QuickBooks.AppShell.Plugins.Payroll
                 approvalCompleteURL = "onboard/approval/complete";
             }
 
-            string digitalDocStatus = proxy.GetACEVariableValue("Payroll.DirectDepositActiveOrAppliedFor").Equals("1") ? "TRUE" : "FALSE";
+            string directDepositStatus = proxy.GetACEVariableValue("Payroll.DirectDepositActiveOrAppliedFor").Equals("1") ? "TRUE" : "FALSE";
 
             Featuresbridge.TrackPayrollGenericEvent("EVENT=GUIDELINE,ACTION=ON_LOAD_URL,PARAMS=ACCESS_POINT_NAME=GUIDELINE;" +
                 "URL=" + currentURL + ";"+
                 "REALM=" + proxy.GetIUSRealmId().ToString() + ";" +
                 "SUBSCRIPTION_TYPE=" + GetSubscriptionType() + ";"+
-                "DDSTATUS=" + digitalDocStatus +";");
+                "DDSTATUS=" + directDepositStatus +";");
 
             if ((approvalCompleteURL != null && currentURL.Contains(approvalCompleteURL) && !IsAssisted()))
             {
