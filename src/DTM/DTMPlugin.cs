@@ -137,8 +137,8 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 {
                     return "Explore FenriVex Online Advanced";
                 }
-                string isIUSAccessPoint = ConfigHelper.GetValueFromDCE("DTM", "IESUpgradeTitleDisabled");
-                if (string.IsNullOrEmpty(isIUSAccessPoint) || isIUSAccessPoint.Equals("false", StringComparison.OrdinalIgnoreCase))
+                string iesUpgradeTitleDisabled = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEIESUpgradeTitleDisabled);
+                if (string.IsNullOrEmpty(iesUpgradeTitleDisabled) || iesUpgradeTitleDisabled.Equals("false", StringComparison.OrdinalIgnoreCase))
                 {
                     return safeValue("windowTitle", "Start your migration");
                 }
@@ -218,7 +218,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                     return "1200";
                 }
                 string width = safeValue("minWidth", "1200");
-                string hydrationWidth = ConfigHelper.GetValueFromDCE("DTM", "Width");
+                string hydrationWidth = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEWidthKey);
                 return string.IsNullOrEmpty(hydrationWidth) ? width : hydrationWidth;
             }
             catch (Exception e)
@@ -240,7 +240,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 {
                     return "800";
                 }
-                string hydrationHeight = ConfigHelper.GetValueFromDCE("DTM", "Height");
+                string hydrationHeight = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEHeightKey);
                 return string.IsNullOrEmpty(hydrationHeight) ? "900" : hydrationHeight;
             }
             catch (Exception e)
@@ -259,19 +259,19 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 String envDTMURLKey = string.Empty;
                 if (qbEnv != null)
                 {
-                    envDTMURLKey = qbEnv.ReadBaseURLForKey("DTM_PLUGIN");
+                    envDTMURLKey = qbEnv.ReadBaseURLForKey(DTMConsts.DTMCloudServiceEndPointKey);
                     if (!string.IsNullOrEmpty(envDTMURLKey))
                         dtmUrl = envDTMURLKey;
                 }
                 if(string.IsNullOrEmpty(envDTMURLKey) && isQBOAdvSandboxFlow)
                 {
-                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE("R4Adv", "URL");
+                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE(R4ADVConsts.DCEBaseKey, R4ADVConsts.DCEURLKey);
                     if (!string.IsNullOrEmpty(dceDTMURLKey))
                         dtmUrl = dceDTMURLKey;
                 }
                 else if (string.IsNullOrEmpty(envDTMURLKey))
                 {
-                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE("DTM", "URL");
+                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEURLKey);
                     if (!string.IsNullOrEmpty(dceDTMURLKey))
                         dtmUrl = dceDTMURLKey;
                 }
@@ -299,13 +299,13 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 }
                 else { contextString = "?" + contextString; }
                 dtmUrl = dtmUrl + contextString;
-                string hydrationHeaderOnOff = ConfigHelper.GetValueFromDCE("DTM", "Hydration");
+                string hydrationHeaderOnOff = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEHydrationKey);
                 if (String.IsNullOrEmpty(hydrationHeaderOnOff) || hydrationHeaderOnOff == "true")
                 {
                 	// skip hydration for IES access point
                     bool skipHydration = false;
-                    string isIESUpgradeHydrationEnabled = ConfigHelper.GetValueFromDCE("DTM", "SkipHydrationForIESUpgrade");
-                    if (string.IsNullOrEmpty(isIESUpgradeHydrationEnabled) || isIESUpgradeHydrationEnabled.Equals("true", StringComparison.OrdinalIgnoreCase))
+                    string skipHydrationForIESUpgrade = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCESkipHydrationForIESUpgradeKey);
+                    if (string.IsNullOrEmpty(skipHydrationForIESUpgrade) || skipHydrationForIESUpgrade.Equals("true", StringComparison.OrdinalIgnoreCase))
                     {
                         if (!String.IsNullOrEmpty(accessPoint))
                         {

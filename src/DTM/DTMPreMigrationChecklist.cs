@@ -71,13 +71,13 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 String envDTMURLKey = string.Empty;
                 if (qbEnv != null)
                 {
-                    envDTMURLKey = qbEnv.ReadBaseURLForKey("DTM_PLUGIN");
+                    envDTMURLKey = qbEnv.ReadBaseURLForKey(DTMConsts.DTMCloudServiceEndPointKey);
                     if (!string.IsNullOrEmpty(envDTMURLKey))
                         dtmUrl = envDTMURLKey;
                 }
                 if (string.IsNullOrEmpty(envDTMURLKey))
                 {
-                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE("DTM", "URL");
+                    string dceDTMURLKey = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEURLKey);
                     if (!string.IsNullOrEmpty(dceDTMURLKey))
                         dtmUrl = dceDTMURLKey;
                 }
