@@ -450,7 +450,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 
             try
             {
-                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DTMConsts.DCEBaseKey, "ModernisationEnabled");
+                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DTMConsts.DCEBaseKey, DTMConsts.DCEModernizationEnabledKey);
 
                 if (strModernizationEnabled == "1")
                 {
@@ -472,7 +472,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             try
             {
                 string strPIIEncryptionEnabled = string.Empty;
-                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, "PayrollPIIEncryptionEnabled");
+                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEPayrollPIIEncryptionEnabledKey);
                 if (!string.IsNullOrEmpty(strPIIEncryptionEnabled) && (strPIIEncryptionEnabled == "0"))
                 {
                     isPIIEncryptionEnabled = false;
@@ -782,7 +782,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public string bmGetBulkMigrationVersion()
         {
             string result;
-            String strConfig = Common.ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled");
+            String strConfig = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled);
             if (strConfig == "0")
             {
                 result = "V1";

@@ -20,7 +20,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 			bool result = true;
 			try
 			{
-				string val = ConfigHelper.GetValueFromDCE("DTMMigration", "ReadinessHardeningEnabled");
+				string val = ConfigHelper.GetValueFromDCE(DTMConsts.DCEMigrationSectionKey, DTMConsts.DCEReadinessHardeningEnabledKey);
 				if (!string.IsNullOrEmpty(val) && val == "0")
 				{
 					result = false;
@@ -127,7 +127,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 				bool result = true;
 				try
 				{
-					string val = ConfigHelper.GetValueFromDCE("DTM", "DispatcherEnabled");
+					string val = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEDispatcherEnabledKey);
 					if (!string.IsNullOrEmpty(val) && val == "0")
 					{
 						result = false;
@@ -142,7 +142,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 							// If access point starts with "IESUpgrade" (case-insensitive), key off DispatcherEnabledIES.
 							if (!string.IsNullOrEmpty(currentAccessPoint) && currentAccessPoint.StartsWith("IESUpgrade", System.StringComparison.OrdinalIgnoreCase))
 							{
-								string val3 = ConfigHelper.GetValueFromDCE("DTM", "DispatcherEnabledIES");
+								string val3 = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEIESDispatcherEnabledKey);
 								if (!string.IsNullOrEmpty(val3) && val3 == "1")
 								{
 									result = true;
@@ -151,7 +151,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 							// Otherwise, key off DispatcherEnabledBeanstalk.
 							else
 							{
-								string val2 = ConfigHelper.GetValueFromDCE("DTM", "DispatcherEnabledBeanstalk");
+								string val2 = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEBeanstalkDispatcherEnabledKey);
 								if (!string.IsNullOrEmpty(val2) && val2 == "1")
 								{
 									result = true;
@@ -164,7 +164,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 							string val2;
 							if (!string.IsNullOrEmpty(currentAccessPoint) && (currentAccessPoint == "SHORTCUT" || currentAccessPoint == "MENU"))
 							{
-								val2 = ConfigHelper.GetValueFromDCE("DTM", "DispatcherEnabledBeanstalk");
+								val2 = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEBeanstalkDispatcherEnabledKey);
 								if (!string.IsNullOrEmpty(val2) && val2 == "1")
 								{
 									result = true;
@@ -172,7 +172,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 							}
 							else
 							{
-								val2 = ConfigHelper.GetValueFromDCE("DTM", "DispatcherEnabledIES");
+								val2 = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEIESDispatcherEnabledKey);
 								if (!string.IsNullOrEmpty(val2) && val2 == "1")
 								{
 									result = true;

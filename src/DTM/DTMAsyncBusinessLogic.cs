@@ -23,7 +23,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         private static string s_templateZipPath;
         public string uploadData(String url, String parts, String browserInstanceId = "")
         {
-            String status = "FAILED";          
+            String status = DTMConsts.Failed;          
             try 
             {   
                 
@@ -34,7 +34,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 if(false == isCookie)
                 {
                     TraceMessage.Error ("DesktopMigration::Error - MethodName=uploadData, Severe_Error=True, Error_Message=DTMBusinessLogic::uploadData not able to retrieve info");
-                    status = "401 Unauthorized";
+                    status = DTMConsts.Unauthorized;
                     return status;
                 }
 
@@ -166,7 +166,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             string strConfigValue = "";
             bool canBackupBeanstalkFile = false;
             
-            if (proxyToQB.GetValueFromINI ("DTM", "BackupBeanstalk", ref strConfigValue) > 0)
+            if (proxyToQB.GetValueFromINI (DTMConsts.DCEBaseKey, DTMConsts.DCEModernizationBackupBeanstalkKey, ref strConfigValue) > 0)
             {
                 if ("1" == strConfigValue)
                 {
@@ -256,7 +256,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             String strPackageName = string.Empty;
             try
             {
-                if (ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled") == "0")
+                if (ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled) == "0")
                 {
                     return strPackageName;
                 }
@@ -877,7 +877,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 
         private static bool IsTemplateExportByTransactionTypeEnabled()
         {
-            return ConfigHelper.GetConfigValue("DTM", "TemplateExportByTransactionTypeEnabled") == "1";
+            return ConfigHelper.GetConfigValue(DTMConsts.DCEBaseKey, DTMConsts.DCETemplateExportByTransactionTypeEnabledKey) == "1";
         }
 
         private static string WriteTemplateExportInfoToFile(JObject info, string templateFolderPath)
@@ -1157,7 +1157,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public bool bmSaveExportFile(string destinationPath)
         {
             bool retVal = false;
-            if (ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled") == "0")
+            if (ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled) == "0")
             {
                 return retVal;
             }
@@ -1198,7 +1198,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                         File.Copy(file, Path.Combine(destinationPath, Path.GetFileName(file)));
                 }
 
-                string fileNamePath = Path.Combine(destinationPath, "FileName.txt");
+                string fileNamePath = Path.Combine(destinationPath, DTMConsts.filenameFile);
                 FileStream fs = File.Create(fileNamePath);
                 fs.Close();
 
@@ -1214,7 +1214,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                     file.Close();
                 }
         
-                string md5FilePath = Path.Combine(destinationPath, "checksum.txt");
+                string md5FilePath = Path.Combine(destinationPath, DTMConsts.checksumFile);
 
                 fs = File.Create(md5FilePath);
                 File.SetAttributes(md5FilePath,File.GetAttributes(md5FilePath) | FileAttributes.Hidden);
@@ -1245,7 +1245,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             for (int i = 0; i < files.Count; i++)
             {
                 string filepath = files[i];
-                if(!filepath.Contains("checksum.txt"))
+                if(!filepath.Contains(DTMConsts.checksumFile))
                 {
                       // hash path
                     string relativePath = filepath.Substring(path.Length + 1);
@@ -1276,13 +1276,13 @@ namespace QuickBooks.AppShell.Plugins.DTM
             String retVal = "";
             try
             {
-                if (ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled") == "0")
+                if (ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled) == "0")
                 {
                     return retVal;
                 }
                 string expFilePath = Path.Combine(bmGetBatchMigrationRootFolder(), guid);
                 if (!IsFolderIntact(expFilePath)) return retVal;
-                string expMdFilePath = Path.Combine(expFilePath, "Payroll_data.xml");
+                string expMdFilePath = Path.Combine(expFilePath, DTMConsts.payrollFile);
                 if (!File.Exists(expMdFilePath))
                 {
                     TraceMessage.Error("BulkMigration::Error - MethodName=bmGetPayrollExportData, Error_Message=DTMBusinessLogic::bmGetPayrollExportData No payroll data exists");
@@ -1303,14 +1303,14 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public String bmGetExportMetaData(String guid)
         {
             String retVal = "";
-            if (ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled") == "0")
+            if (ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled) == "0")
             {
                 return retVal;
             }
             string batchMigrationRootFolder = bmGetBatchMigrationRootFolder();
             string expFilePath = Path.Combine(batchMigrationRootFolder, guid);
             if (!IsFolderIntact(expFilePath)) return retVal;
-            string expMdFilePath = Path.Combine(batchMigrationRootFolder, guid, "Metadata.json");
+            string expMdFilePath = Path.Combine(batchMigrationRootFolder, guid, DTMConsts.metadataFile);
             if (!File.Exists(expMdFilePath))
             {
                 TraceMessage.Error("BulkMigration::Error - MethodName=bmGetPayrollExportData, Error_Message=DTMBusinessLogic::bmGetPayrollExportData No payroll data exists");
@@ -1327,11 +1327,11 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public bool IsFolderIntact(string path)
         {
             string preHash = "";
-            if (!File.Exists(Path.Combine(path, "checksum.txt")))
+            if (!File.Exists(Path.Combine(path, DTMConsts.checksumFile)))
             {
                 return false;
             }
-            using (StreamReader file = new StreamReader(Path.Combine(path, "checksum.txt"), true))
+            using (StreamReader file = new StreamReader(Path.Combine(path, DTMConsts.checksumFile), true))
             {
                 preHash = file.ReadLine();
                 file.Close();
@@ -1344,7 +1344,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public bool isBMFolder(string folderPath)
         {
             Guid guid;
-            if(Guid.TryParse(Path.GetFileName(folderPath),out guid) && File.Exists(Path.Combine(folderPath, "checksum.txt")))
+            if(Guid.TryParse(Path.GetFileName(folderPath),out guid) && File.Exists(Path.Combine(folderPath, DTMConsts.checksumFile)))
             {
                 return true;
             }
@@ -1376,7 +1376,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         {
             string rootPath = bmGetBatchMigrationRootFolder();
             long currentTime = DateTimeOffset.Now.ToUnixTimeMilliseconds();
-            string expiryWindow = ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationV2FilePersistenceTime");
+            string expiryWindow = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCEBulkMigrationFilePersistenceTime);
             int hours = 48;
             JObject result = new JObject();
             if (expiryWindow != null && expiryWindow != "")
@@ -1427,7 +1427,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                         crashCheck = false;
                     }
 
-                    string crashWaitTime = ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationCrashWaitTime");
+                    string crashWaitTime = ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCEBulkMigrationCrashWaitTime);
                     if (crashCheck == true && (crashWaitTime) != null)
                     {
                         int waitTime = 0;
@@ -1495,7 +1495,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 JArray infos = new JArray();
                 foreach (string folder in folders)
                 {
-                    if (!File.Exists(Path.Combine(folder, "checksum.txt")))
+                    if (!File.Exists(Path.Combine(folder, DTMConsts.checksumFile)))
                     {
                         TraceMessage.Error("BulkMigration::Error - MethodName=bmGetListOfSavedFiles, Error_Message=DTMBusinessLogic::bmGetListOfSavedFiles couldnt fild md5 file");
                         continue;
@@ -1519,9 +1519,9 @@ namespace QuickBooks.AppShell.Plugins.DTM
                     {
                         info["currentCompany"] = "0";
                     }
-                    if (File.Exists(Path.Combine(folder, "FileName.txt")))
+                    if (File.Exists(Path.Combine(folder, DTMConsts.filenameFile)))
                     {
-                        using (StreamReader file = new StreamReader(Path.Combine(folder, "FileName.txt"), true))
+                        using (StreamReader file = new StreamReader(Path.Combine(folder, DTMConsts.filenameFile), true))
                         {
                             companyFileName = file.ReadLine();
                             file.Close();
@@ -1562,13 +1562,13 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public int bmUploadAccountingDataToIDX(String strPresignedUrl, String guid, String requestHeaders, int timeoutSeconds)
         {
             int retVal = -1;
-            if (ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled") == "0")
+            if (ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled) == "0")
             {
                 TraceMessage.Error("BulkMigration::Error - MethodName=bmUploadAccountingDataToIDX, Error_Message=DTMBusinessLogic::bmUploadAccountingDataToIDX attempt to call idx upload in non-idx flow.");
                 return retVal;
             }
             string filePath = bmGetBatchMigrationRootFolder();
-            string expFilePath = Path.Combine(bmGetBatchMigrationRootFolder(), guid, "Beanstalk.zlib");
+            string expFilePath = Path.Combine(bmGetBatchMigrationRootFolder(), guid, DTMConsts.beanstalkFile);
             if (!File.Exists(expFilePath))
             {
                 return retVal;

@@ -13,12 +13,12 @@ namespace QuickBooks.AppShell.Plugins.DTM
             bool flag = true;
             try
             {
-                string ticket = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, "qbn.ticket");
-                string authId = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, "qbn.authid");
+                string ticket = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, DTMConsts.ProdTicketName);
+                string authId = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, DTMConsts.ProdAuthIDName);
                 if (String.IsNullOrEmpty(authId) || String.IsNullOrEmpty(ticket) || String.IsNullOrWhiteSpace(authId) || String.IsNullOrWhiteSpace(ticket))
                 {
-                    ticket = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, "qbn.ptc.ticket");
-                    authId = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, "qbn.ptc.authid");
+                    ticket = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, DTMConsts.E2ETicketName);
+                    authId = Browser.QBBrowser.Instance.getCookieFromBrowser(DTMPluginCallback.browserInstanceId, DTMConsts.E2EAuthIDName);
                     if (String.IsNullOrEmpty(authId) || String.IsNullOrEmpty(ticket) || String.IsNullOrWhiteSpace(authId) || String.IsNullOrWhiteSpace(ticket))
                     {
                         TraceMessage.Error("DesktopMigration::Error - MethodName=getCookie, Severe_Error=True, Error_Message=DTM:: No info present");
@@ -27,8 +27,8 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 }
                 if (flag)
                 {
-                    tkt = "x_intuit_ticket=" + ticket;
-                    id = "x_intuit_authid=" + authId;
+                    tkt = DTMConsts.IamTicket + ticket;
+                    id = DTMConsts.IamAuthID + authId;
                 }
 
             }

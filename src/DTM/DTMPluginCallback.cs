@@ -48,8 +48,8 @@ namespace QuickBooks.AppShell.Plugins.DTM
         {
             try
             {
-                string bulkMigrationDisabled = ConfigHelper.GetValueFromDCE(feature: "BulkMigration", property: "BulkMigrationDisabled");
-                string cyclicExperienceDisabled = ConfigHelper.GetValueFromDCE(feature: "BulkMigration", property: "CyclicExperienceDisabled");
+                string bulkMigrationDisabled = ConfigHelper.GetValueFromDCE(feature: DTMConsts.DCEBulkMigrationBaseKey, property: DTMConsts.DCEBulkMigrationDisabled);
+                string cyclicExperienceDisabled = ConfigHelper.GetValueFromDCE(feature: DTMConsts.DCEBulkMigrationBaseKey, property: DTMConsts.DCEBulkMigrationCyclicExpDisabled);
                 bool bBulkMigrationDisabled = !string.IsNullOrEmpty(bulkMigrationDisabled) && bulkMigrationDisabled.Equals("1", StringComparison.OrdinalIgnoreCase);
                 bool bCyclicExperienceDisabled = !string.IsNullOrEmpty(cyclicExperienceDisabled) && cyclicExperienceDisabled.Equals("1", StringComparison.OrdinalIgnoreCase);
                 if (!bBulkMigrationDisabled)
