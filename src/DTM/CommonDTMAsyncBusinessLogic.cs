@@ -745,16 +745,16 @@ namespace QuickBooks.AppShell.Plugins.DTM
         /// <returns>True if encryption failed for any feature</returns>
         public bool bmDidEncryptionFailForAnyField()
         {
-            bool bIsEncrypt = true;
+            bool bEncryptionFailed = true;
             try
             {
-                bIsEncrypt = FEATURESBRIDGE.BMDidEncryptionFailForAnyField();
+                bEncryptionFailed = FEATURESBRIDGE.BMDidEncryptionFailForAnyField();
             }
             catch (Exception ex)
             {
                 ManagedCommon.Utils.Tracing.TraceMessage.Error("BulkMigration::Error - MethodName=BMDidEncryptionFailForAnyField, Severe_Error=True, Error_Message=DTMBusinessLogic::BMDidEncryptionFailForAnyField caught exception :" + ex.Message);
             }
-            return bIsEncrypt;
+            return bEncryptionFailed;
         }
 
         /// <summary>

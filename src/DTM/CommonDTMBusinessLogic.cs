@@ -438,7 +438,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 		public static extern Boolean BMDidEncryptionFailForAnyField();
 
 		[System.Runtime.InteropServices.DllImport("FeaturesBridge.DLL", EntryPoint = "BMGetCompanyFileName")]
-		public static extern void BMGetCompanyFileName(ref IntPtr exportFilePath);
+		public static extern void BMGetCompanyFileName(ref IntPtr companyFileName);
 
 		[System.Runtime.InteropServices.DllImport("FeaturesBridge.DLL", EntryPoint = "SetBatchMigrationV2ExpId")]
 		public static extern void SetBatchMigrationV2ExpId(string value);

@@ -1202,11 +1202,11 @@ namespace QuickBooks.AppShell.Plugins.DTM
                 FileStream fs = File.Create(fileNamePath);
                 fs.Close();
 
-                IntPtr CompanyFileName = IntPtr.Zero;
+                IntPtr ptrCompanyFileName = IntPtr.Zero;
 
-                FEATURESBRIDGE.BMGetCompanyFileName(ref CompanyFileName);
+                FEATURESBRIDGE.BMGetCompanyFileName(ref ptrCompanyFileName);
 
-                String companyFileName = Marshal.PtrToStringAnsi(CompanyFileName);
+                String companyFileName = Marshal.PtrToStringAnsi(ptrCompanyFileName);
 
                 using (StreamWriter file = new StreamWriter(fileNamePath, true))
                 {
