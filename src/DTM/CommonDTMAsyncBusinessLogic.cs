@@ -450,7 +450,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
 
             try
             {
-                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DTMConsts.DCEBaseKey, "ModernisationEnabled");
+                strModernizationEnabled = Plugins.BankFeedsFdpPlugin.BankFeedsFdpUtil.ReadHostConfig(DTMConsts.DCEBaseKey, DTMConsts.DCEModernizationEnabledKey);
 
                 if (strModernizationEnabled == "1")
                 {
@@ -472,7 +472,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
             try
             {
                 string strPIIEncryptionEnabled = string.Empty;
-                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, "PayrollPIIEncryptionEnabled");
+                strPIIEncryptionEnabled = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBaseKey, DTMConsts.DCEPayrollPIIEncryptionEnabledKey);
                 if (!string.IsNullOrEmpty(strPIIEncryptionEnabled) && (strPIIEncryptionEnabled == "0"))
                 {
                     isPIIEncryptionEnabled = false;
@@ -745,16 +745,16 @@ namespace QuickBooks.AppShell.Plugins.DTM
         /// <returns>True if encryption failed for any feature</returns>
         public bool bmDidEncryptionFailForAnyField()
         {
-            bool bIsEncrypt = true;
+            bool bEncryptionFailed = true;
             try
             {
-                bIsEncrypt = FEATURESBRIDGE.BMDidEncryptionFailForAnyField();
+                bEncryptionFailed = FEATURESBRIDGE.BMDidEncryptionFailForAnyField();
             }
             catch (Exception ex)
             {
                 ManagedCommon.Utils.Tracing.TraceMessage.Error("BulkMigration::Error - MethodName=BMDidEncryptionFailForAnyField, Severe_Error=True, Error_Message=DTMBusinessLogic::BMDidEncryptionFailForAnyField caught exception :" + ex.Message);
             }
-            return bIsEncrypt;
+            return bEncryptionFailed;
         }
 
         /// <summary>
@@ -782,7 +782,7 @@ namespace QuickBooks.AppShell.Plugins.DTM
         public string bmGetBulkMigrationVersion()
         {
             string result;
-            String strConfig = Common.ConfigHelper.GetValueFromDCE("BulkMigration", "BulkMigrationFlowV2Enabled");
+            String strConfig = Common.ConfigHelper.GetValueFromDCE(DTMConsts.DCEBulkMigrationBaseKey, DTMConsts.DCENewBulkMigrationFlowEnabled);
             if (strConfig == "0")
             {
                 result = "V1";
