@@ -5,27 +5,27 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 {
     internal class TabData
     {
-        [JsonProperty("sybaseListInJSON")]
+        [JsonProperty(JSonConstants.SybaseListInJSON)]
         public string SybaseListInJSON { get; set; } = string.Empty;
 
-        [JsonProperty("statusCodeSybaseListInJSON")]
+        [JsonProperty(JSonConstants.StatusCodeSybaseListInJSON)]
         public StatusCode StatusCodeSybaseListInJSON { get; set; } = StatusCode.Success;
 
-        [JsonProperty("warningStatusCodeSybaseInJSON")]
+        [JsonProperty(JSonConstants.WarningStatusCodeSybaseInJSON)]
         public WarningStatusCode WarningStatusCodeSybaseInJSON { get; set; }
 
 
-        [JsonProperty("fDPListInJSON")] 
+        [JsonProperty(JSonConstants.FDPListInJSON)] 
         public string FDPListInJSON
         {
             get;
             set;
         } = "[]";
 
-        [JsonProperty("statusCodeFDPListInJSON")]
+        [JsonProperty(JSonConstants.StatusCodeFDPListInJSON)]
         public StatusCode StatusCodeFDPListInJSON { get; set; } = StatusCode.Success;
 
-        [JsonProperty("warningStatusCodeFDPInJSON")]
+        [JsonProperty(JSonConstants.WarningStatusCodeFDPInJSON)]
         public WarningStatusCode WarningStatusCodeFDPInJSON { get; set; }
 
     }
