@@ -845,8 +845,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 
                 if (!bIsNewAccountCreated)
                 {
-                    var Message = $"MULTIENTITY_INFO : MultientityBusinessLogic::createNewAccount new account was not created";
-                    TraceMessage.Info(Message);
+                    TraceMessage.Info($"MULTIENTITY_INFO : MultientityBusinessLogic::createNewAccount new account was not created");
                     response.Message = "New account was not created";
                 }
                 else

@@ -46,8 +46,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                         }
                     }
 
-                    var myTaskArray = tasks.ToArray();
-                    Task.WaitAll(myTaskArray);
+                    Task.WaitAll(tasks.ToArray());
 
                     var idsToDelete = new List<FileAttributes>();
                     foreach (var item in updateList)
