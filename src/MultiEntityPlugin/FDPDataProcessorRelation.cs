@@ -271,10 +271,10 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 
                     if (bDeleteCreateFile)
                     {
-                        var fileIdsToDelete = Task.Run(async () => await client.DeleteRequestsAsync(new List<MultiEntity.Managed.DataModel.FileAttributes>(new MultiEntity.Managed.DataModel.FileAttributes[] { new MultiEntity.Managed.DataModel.FileAttributes(string.Empty, fileId, (long)unixTimeStamp, "") }))).Result;
-                        if (null != fileIdsToDelete && fileIdsToDelete.Count > 0)
+                        var deleteResp = Task.Run(async () => await client.DeleteRequestsAsync(new List<MultiEntity.Managed.DataModel.FileAttributes>(new MultiEntity.Managed.DataModel.FileAttributes[] { new MultiEntity.Managed.DataModel.FileAttributes(string.Empty, fileId, (long)unixTimeStamp, "") }))).Result;
+                        if (null != deleteResp && deleteResp.Count > 0)
                         {
-                            if ((int)StatusCode.STATUSCODE_SUCCESS != (int)(fileIdsToDelete[0]?.StatusCode).GetValueOrDefault())
+                            if ((int)StatusCode.STATUSCODE_SUCCESS != (int)(deleteResp[0]?.StatusCode).GetValueOrDefault())
                             {
                                 ManagedCommon.Utils.Tracing.TraceMessage.Error($"MULTIENTITY_ERROR : MultiEntityBusinessLogic::sendRelationResponse failed to delete file. FileId: {fileId}");
                                 res.StatusCode = StatusCode.STATUSCODE_INVALIDDATA;

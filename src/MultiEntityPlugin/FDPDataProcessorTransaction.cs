@@ -50,7 +50,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                 }
                 else if (RequestType.TRANSACTION_REQUEST == requestType)
                 {
-                    Dictionary<string, string> relationCFNameCache = new Dictionary<string, string>();
+                    Dictionary<string, string> liabilityAccountCache = new Dictionary<string, string>();
 
                     var metaData = Util.DeserializeJSON<TransactionMetaData>(response?.metaData);
 
@@ -85,9 +85,9 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                     string accountName = string.Empty;
                     int retStatus = (int)StatusCode.FAIL;
 
-                    if (relationCFNameCache.ContainsKey(partnerRealmId))
+                    if (liabilityAccountCache.ContainsKey(partnerRealmId))
                     {
-                        accountName = relationCFNameCache[partnerRealmId];
+                        accountName = liabilityAccountCache[partnerRealmId];
                     }
                     else
                     {
@@ -100,7 +100,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 
                         if (1 == retStatus && false == accountName.IsNullOrWhiteSpace())
                         {
-                            relationCFNameCache.Add(partnerRealmId, accountName);
+                            liabilityAccountCache.Add(partnerRealmId, accountName);
                         }
                         else
                         {
