@@ -180,7 +180,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                 if (!relationState.IsNullOrWhiteSpace() && int.TryParse(relationState, out relationStateAsNum))
                 {
                     // FDPRelationshipStates.FEATURE_ENABLED = 1
-                    if (1 == relationStateAsNum)
+                    if ((int)FDPRelationshipStates.FEATURE_ENABLED == relationStateAsNum)
                     {
                         StatusCode relStatus = StatusCode.FAIL;
 
@@ -198,7 +198,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                         }
                     }
                     // FDPRelationshipStates.RELATION_RECEIVED = 3
-                    else if (3 != relationStateAsNum)
+                    else if ((int)FDPRelationshipStates.RELATION_RECEIVED != relationStateAsNum)
                     {
                         TraceMessage.Warning("MULTIENTITY_WARNING : MultiEntityBusinessLogic:: Relation is not in valid state in this company but is present in the partner company file ");
                         warningStatusCode = WarningStatusCode.WARNING_RELATION_NOT_FOUND;
