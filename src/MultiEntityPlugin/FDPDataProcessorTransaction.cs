@@ -50,7 +50,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                 }
                 else if (RequestType.TRANSACTION_REQUEST == requestType)
                 {
-                    Dictionary<string, string> relationCFNameCache = new Dictionary<string, string>();
+                    Dictionary<string, string> liabilityAccountCache = new Dictionary<string, string>();
 
                     var metaData = Util.DeserializeJSON<TransactionMetaData>(response?.metaData);
 
@@ -85,9 +85,9 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                     string accountName = string.Empty;
                     int retStatus = (int)StatusCode.FAIL;
 
-                    if (relationCFNameCache.ContainsKey(partnerRealmId))
+                    if (liabilityAccountCache.ContainsKey(partnerRealmId))
                     {
-                        accountName = relationCFNameCache[partnerRealmId];
+                        accountName = liabilityAccountCache[partnerRealmId];
                     }
                     else
                     {
@@ -100,7 +100,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
 
                         if (1 == retStatus && false == accountName.IsNullOrWhiteSpace())
                         {
-                            relationCFNameCache.Add(partnerRealmId, accountName);
+                            liabilityAccountCache.Add(partnerRealmId, accountName);
                         }
                         else
                         {
@@ -180,7 +180,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                 if (!relationState.IsNullOrWhiteSpace() && int.TryParse(relationState, out relationStateAsNum))
                 {
                     // FDPRelationshipStates.FEATURE_ENABLED = 1
-                    if (1 == relationStateAsNum)
+                    if ((int)FDPRelationshipStates.FEATURE_ENABLED == relationStateAsNum)
                     {
                         StatusCode relStatus = StatusCode.FAIL;
 
@@ -198,7 +198,7 @@ namespace QuickBooks.AppShell.Plugins.MultiEntityPlugin
                         }
                     }
                     // FDPRelationshipStates.RELATION_RECEIVED = 3
-                    else if (3 != relationStateAsNum)
+                    else if ((int)FDPRelationshipStates.RELATION_RECEIVED != relationStateAsNum)
                     {
                         TraceMessage.Warning("MULTIENTITY_WARNING : MultiEntityBusinessLogic:: Relation is not in valid state in this company but is present in the partner company file ");
                         warningStatusCode = WarningStatusCode.WARNING_RELATION_NOT_FOUND;
