@@ -21,7 +21,7 @@ namespace QuickBooks.AppShell.Plugins.BankFeedsFdpPlugin
       try
       {
         string addConnectionJSonFileName = "JSonAddConnectionErrorPayload.dat";
-        if (status == (int)BankFeedsFdpConstants.statusSuccess)
+        if (status == BankFeedsFdpConstants.statusSuccess)
         {
           addConnectionJSonFileName = "JSonAddConnectionSuccessPayload.dat";
           BankFeedsWidgetResponseManager.GetInstance.SetWidgetConnectionResponse(Convert.ToInt32(FdpWidgetType.AddConnection), jsonPayload);
