@@ -80,7 +80,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
                 qbEnv = QBEnvironment.CreateQBEnvironment();
                 if (qbEnv != null)
                 {
-                    cfPluginUrl = qbEnv.ReadBaseURLForKey("QBDT_CFH_PLUGIN");
+                    cfPluginUrl = qbEnv.ReadBaseURLForKey(CFConsts.CFH_CLOUD_ERVICE_ENDPOINT);
                     if (!String.IsNullOrEmpty(cfPluginUrl))
                     {
                         url = cfPluginUrl;
@@ -89,7 +89,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 
                 if (string.IsNullOrEmpty(cfPluginUrl))
                 {
-                    cfPluginUrl = ConfigHelper.GetValueFromDCE("CASH_FLOW", "CASH_FLOW_PLUGIN_URL");
+                    cfPluginUrl = ConfigHelper.GetValueFromDCE(CFConsts.DCEBaseKey, CFConsts.DCEURLKey);
                     if (!String.IsNullOrEmpty(cfPluginUrl))
                     {
                         url = cfPluginUrl;
@@ -118,10 +118,10 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
         }
         private string GetHapId()
         {
-            String hapId = "article000750";
+            String hapId = CFDefaults.HAP_ID;
             try
             {
-                string valueFromDce = ConfigEngine.Instance.GetValue("CASH_FLOW", "HAP_ID");
+                string valueFromDce = ConfigEngine.Instance.GetValue(CFConsts.DCEBaseKey, CFConsts.DCEHAPIDKey);
                 if (!string.IsNullOrEmpty(valueFromDce))
                 {
                     hapId = valueFromDce;

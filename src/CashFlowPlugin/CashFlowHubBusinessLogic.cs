@@ -144,7 +144,7 @@ namespace QuickBooks.AppShell.Plugins.CashFlowPlugin
 
         public string GetCFHPluginVersion()
         {
-            return "2.0";
+            return CFDefaults.CFPLUGIN_PLUGIN_VERSION;
         }
     }
 }
