@@ -42,7 +42,7 @@ namespace QuickBooks.AppShell.Plugins.BOIPlugin
     /// <returns></returns>
     public string getIsPreROAV3Enabled()
     {
-      string pfillEnabled = ConfigHelper.GetValueFromDCE("BOIReporting", "IsPreROAV3Enabled");
+      string pfillEnabled = ConfigHelper.GetValueFromDCE(BOIConsts.DCEBaseKey, "IsPreROAV3Enabled");
 
       if (!String.IsNullOrEmpty(pfillEnabled))
       {
@@ -75,7 +75,7 @@ namespace QuickBooks.AppShell.Plugins.BOIPlugin
 
         if (env != null)
         {
-          strFetchedFromConfig = env.ReadBaseURLForKey("QBDT_BOI_ENDPOINT");
+          strFetchedFromConfig = env.ReadBaseURLForKey(BOIConsts.BOI_CLOUD_SERVICE_ENDPOINT);
 
           if (!string.IsNullOrEmpty(strFetchedFromConfig))
           {
@@ -85,7 +85,7 @@ namespace QuickBooks.AppShell.Plugins.BOIPlugin
 
         if (string.IsNullOrEmpty(strFetchedFromConfig))
         {
-          strFetchedFromConfig = ConfigHelper.GetValueFromDCE("BOIReporting", "URL");
+          strFetchedFromConfig = ConfigHelper.GetValueFromDCE(BOIConsts.DCEBaseKey, BOIConsts.DCEURLKey);
 
           if (!string.IsNullOrEmpty(strFetchedFromConfig))
           {
@@ -112,10 +112,10 @@ namespace QuickBooks.AppShell.Plugins.BOIPlugin
     }
     private string GetHapId()
     {
-      string hapValue = "";
+      string hapValue = BOIDefaults.HAP_ID;
       try
       {
-        string hapIdFetchedFromConfig = ConfigEngine.Instance.GetValue("BOIReporting", "hap_id");
+        string hapIdFetchedFromConfig = ConfigEngine.Instance.GetValue(BOIConsts.DCEBaseKey, BOIConsts.DCEHAPIDKey);
 
         if (!string.IsNullOrEmpty(hapIdFetchedFromConfig))
         {
