@@ -40,7 +40,7 @@ namespace QuickBooks.AppShell.Plugins.Camps
         {
             get
             {
-                return SafeValue("URL", "https://camps.example");
+                return SafeValue("URL", CampsCefPluginDefaults.Url);
             }
         }
 
@@ -48,7 +48,7 @@ namespace QuickBooks.AppShell.Plugins.Camps
         {
             get
             {
-                return SafeValue("AUTH", "none");
+                return SafeValue("AUTH", CampsCefPluginDefaults.Auth);
             }
         }
 
