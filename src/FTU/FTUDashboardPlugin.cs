@@ -158,17 +158,17 @@ namespace QuickBooks.AppShell.Plugins.FTU
 
         public bool getSurveyVisibility(string surveyId)
         {
-            int setSurveyVisibilityResponse = 0;
+            int surveyVisibilityResponse = 0;
 
             try
             {
-                setSurveyVisibilityResponse = FeaturesBridgeInvocation.GetSurveyVisibility(surveyId);
+                surveyVisibilityResponse = FeaturesBridgeInvocation.GetSurveyVisibility(surveyId);
             }
             catch (Exception e)
             {
                 TraceMessage.Error(String.Format("QBDTFTUDashboard:getSurveyVisibility Exception occurred, surveyId={0} trace={1}", surveyId, e.ToString()));
             }
-            return setSurveyVisibilityResponse != 0;
+            return surveyVisibilityResponse != 0;
         }
 
         public string getLicenseNumber()
