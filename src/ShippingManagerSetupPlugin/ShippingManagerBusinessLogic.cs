@@ -302,7 +302,7 @@ namespace QuickBooks.AppShell.Plugins.ShippingManagerSetupPlugin
 
         public string ShippingManagerPluginVersion()
         {
-            return "1.0";
+            return ShippingManagerPluginDefaults.SHIPPING_MANAGER_PLUGIN_VERSION;
         }
 
         public bool isOutlookAvailableAndConfigured(string browserInstanceId)
