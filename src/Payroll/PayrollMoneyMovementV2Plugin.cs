@@ -143,32 +143,28 @@ namespace QuickBooks.AppShell.Plugins.Payroll
         {
             get
             {
-                String width = PayrollPluginConfigHelper.GetDCEValue("WindowWidth", "1000");
-                return width;
+                return PayrollPluginConfigHelper.GetDCEValue("WindowWidth", "1000");
             }
         }
         public String Height
         {
             get
             {
-                String height = PayrollPluginConfigHelper.GetDCEValue("WindowHeight", "800");
-                return height;
+                return PayrollPluginConfigHelper.GetDCEValue("WindowHeight", "800");
             }
         }
         public String MinHeight
         {
             get
             {
-                String minHeight = PayrollPluginConfigHelper.GetDCEValue("WindowMinHeight", "400");
-                return minHeight;
+                return PayrollPluginConfigHelper.GetDCEValue("WindowMinHeight", "400");
             }
         }
         public String MinWidth
         {
             get
             {
-                String minwidth = PayrollPluginConfigHelper.GetDCEValue("WindowMinWidth", "400");
-                return minwidth;
+                return PayrollPluginConfigHelper.GetDCEValue("WindowMinWidth", "400");
             }
         }
         public string RFAShowRFA
