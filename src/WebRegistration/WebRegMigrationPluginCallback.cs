@@ -93,9 +93,7 @@ namespace QuickBooks.AppShell.Plugins.WebRegistration
         {
             get
             {
-                string filePath = string.Empty;
-
-                return filePath;
+                return string.Empty;
             }
         }
 
